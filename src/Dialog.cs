@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Defines no behaviour.
+/// </summary>
+public class Dialog : MonoBehaviour {
+
+    void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}
