@@ -136,12 +136,3 @@ public class BaloonReward : MonoBehaviour {
 
 
 }
-
-public enum BaloonRewardType
-{
-    Mood = 0,
-    Diamonds = 1,
-    Coins = 2,
-    None = 3
-
-}

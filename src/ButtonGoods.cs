@@ -57,7 +57,7 @@ public class ButtonGoods : MonoBehaviour
 
         if (countIndicator != null)
         {
-            if (type == IconMoverType.Gold)
+            if (type == IconMoverType.Resources)
             {
                 // For Gold goods the label shows ten times count; for example, count 10 shows
                 // "+100".
@@ -239,7 +239,7 @@ public class ButtonGoods : MonoBehaviour
     {
         // The check uses the discount formula, but the deduction below always takes the full
         // price.
-        if (type == IconMoverType.Gold && purchaser.Gold >= price * (1 - purchaser.Discount / 100))
+        if (type == IconMoverType.Resources && purchaser.Gold >= price * (1 - purchaser.Discount / 100))
         {
             purchaser.Gold -= price;
 
@@ -362,7 +362,7 @@ public class ButtonGoods : MonoBehaviour
 
     private void ShowResult()
     {
-        if (type == IconMoverType.Gold)
+        if (type == IconMoverType.Resources)
         {
             wishIndicator.Buy(count);
         }

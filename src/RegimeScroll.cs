@@ -25,6 +25,7 @@ public class RegimeScroll : MonoBehaviour
     RegimeConfigurator regimeConfigurator;
     bool currentRoomFound;
     ButtonRoom buttonRoomInfo;
+    public ButtonRoom ButtonRoomInfo { get { return buttonRoomInfo; } }
 
     public List<GameObject> buttons = new List<GameObject>();
     public List<GameObject> icons = new List<GameObject>();

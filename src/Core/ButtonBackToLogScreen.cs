@@ -5,7 +5,7 @@ namespace Core
     public class ButtonBackToLogScreen : MonoBehaviour
     {
         [SerializeField]
-        private SelectGirl selectGirl;
+        private SelectGirlMenu selectGirl;
         [SerializeField]
         private GameObject thisWindow;
 

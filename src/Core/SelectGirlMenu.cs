@@ -87,6 +87,7 @@ namespace Core
             }
 
             girlPortraits[currentGirl].gameObject.SetActive(true);
+            FindObjectOfType<GameController>().ShownGirl = currentGirl;
         }
 
         public void PressDown()

@@ -127,6 +127,16 @@ namespace WeatherInfo
 		public string Name;
 	}
 
+	public class Weather
+	{
+		[XmlAttribute("number")]
+		public int Number;
+		[XmlAttribute("value")]
+		public string Value;
+		[XmlAttribute("icon")]
+		public string Icon;
+	}
+
 	public class Lastupdate
 	{
 		[XmlAttribute("value")]

@@ -1,0 +1,37 @@
+using Core;
+using UnityEngine;
+
+/// <summary>
+/// Interface text table: column 0 holds the line id, columns 1, 2 and 3 the Rus, Eng and Chi text.
+/// </summary>
+public class InterfaceLocalization : LoaderCsv {
+
+    [SerializeField]
+    private string textAssetName = "Interface";
+
+    private GameController gameController;
+
+    void Awake() {
+        UpdateCsv(textAssetName);
+    }
+
+    /// <summary>
+    /// The cell of the current language; an empty string when the line is missing.
+    /// </summary>
+    public string GetWords(int line) {
+        string result = Box(langColumn, line);
+        if (result == null) return string.Empty;
+        return result;
+    }
+
+    private int langColumn {
+        get {
+            if (gameController == null) gameController = FindObjectOfType<GameController>();
+            int language = gameController.CurrentLanguage;
+            if (language >= 1 && language <= 3) return language;
+            Debug.LogError("Error: Uncorrect language");
+            // Unknown language codes fall back to Russian after logging.
+            return 1;
+        }
+    }
+}

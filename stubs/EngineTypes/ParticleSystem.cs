@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine.ParticleSystem: nothing is emitted; it counts the Play calls.
+namespace UnityEngine
+{
+    public sealed class ParticleSystem : Component
+    {
+        [System.NonSerialized]
+        private bool playing;
+
+        public bool isPlaying { get { return playing; } }
+
+        // Every Play call counted.
+        [System.NonSerialized]
+        public int PlayCount;
+
+        public void Play()
+        {
+            playing = true;
+            PlayCount++;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for Anima2D's SpriteMeshInstance: only keeps its tint colour, nothing is drawn.
+using UnityEngine;
+
+namespace Anima2D
+{
+    public class SpriteMeshInstance : MonoBehaviour
+    {
+        [SerializeField]
+        private Color m_Color = new Color(1f, 1f, 1f, 1f);
+
+        public Color color
+        {
+            get { return m_Color; }
+            set { m_Color = value; }
+        }
+    }
+}
