@@ -93,11 +93,11 @@ namespace Core
 				// player are having a new day
 
 				int _newTodayStart = 1;
-				// Finds the highest level index from 1 up whose threshold is below the current
-				// points.
+				// Finds the highest level index from 1 up whose threshold the current points have
+				// reached.
 				for (int i = 1; i < gameController.ScoreForLevel.Count; i++)
 				{
-					if (gameController.ScoreForLevel[i] < _relationLevel)
+					if (gameController.ScoreForLevel[i] <= _relationLevel)
 					{
 						_newTodayStart = i;
 					}

@@ -104,15 +104,15 @@ namespace Core {
 
         // Начало начала покупки - отключить малиновые звонки
         public void OnStartTryPurchase() {
-            // Clears all three notification ids used by SendNotifications.
+            // Stops the cycle and clears all three notification ids used by SendNotifications.
+            CancelInvoke();
             CancelNotification(1);
             CancelNotification(2);
             CancelNotification(3);
         }
         // Окончание покупки - включить пуши
         public void OnEndTryPurchase() {
-            // Only restarts the cycle; any Invoke still pending would make two cycles run side by
-            // side.
+            // Restarts the cycle OnStartTryPurchase stopped.
             Invoke("SendNotifications", 25.0f);
         }
     }
