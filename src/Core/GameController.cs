@@ -55,7 +55,7 @@ namespace Core
         private int sunSetHour = 20;
         private string city = string.Empty;
         private string currentWeatherDescription = string.Empty;
-        private string weatherPath = string.Empty;
+        private string weatherPath = "Clear";
 
         private void Awake()
         {
