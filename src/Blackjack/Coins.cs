@@ -23,17 +23,11 @@ namespace Blackjack
         }
 
         /// <summary>
-        /// Moves a stake from the player's coins to the pile. The stake is limited to what the girl
-        /// can still match, so the payout always lies in the pile.
+        /// Moves a stake from the player's coins to the pile.
         /// </summary>
         public void AddCoins(int value)
         {
-            Controller c = GetController();
-            int girlCanMatch = c.GirlCoins - bet;
-            if (value > girlCanMatch) value = girlCanMatch;
-            if (value <= 0) return;
-
-            c.YouCoins -= value;
+            GetController().YouCoins -= value;
             bet += value;
             ShowPile();
         }

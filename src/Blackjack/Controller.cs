@@ -233,7 +233,7 @@ namespace Blackjack
             YouCoins = YouCoins;
 
             int girlState = PlayerPrefs.GetInt("TrystGirlState");
-            int exitTime = gameController.ConvertPlayerPrefs("TrystExit"); ;
+            int exitTime = gameController.ConvertPlayerPrefs("TrystExitTime"); ;
             // Time is counted in seconds since 2018-01-01 UTC, the same base that Girl.Save
             // writes.
             int currentTime = (int)(System.DateTime.UtcNow - new System.DateTime(2018, 1, 1)).TotalSeconds;

@@ -86,7 +86,7 @@ namespace Sushi
 
                 playWindow.SetActive(true);
 
-                screenController.NextLevel();
+                screenController.RepeatLevel();
             }
         }
 
