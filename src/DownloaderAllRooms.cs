@@ -28,9 +28,8 @@ public class DownloaderAllRooms : MonoBehaviour {
 	}
 
     public void PressStartDownloadAll() {
-        // The step is not reset, so a second press starts from the pass where the last run
-        // stopped.
         i = 0;
+        step = 0;
         StopAllCoroutines();
         StartCoroutine(Download(bundleNameRooms[i]));
         loadingText.gameObject.SetActive(true);

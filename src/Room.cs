@@ -183,8 +183,8 @@ public class Room : MonoBehaviour
             return false;
         }
         string words = questionAndAnswers.GetWords(Random.Range(1, questionAndAnswers.LinesCount + 1));
-        // GetWords gives "0" for a missing line.
-        if (words == "0")
+        // GetWords gives "0" for a missing line; a blank line has no cell at all.
+        if (string.IsNullOrEmpty(words) || words == "0")
         {
             return false;
         }

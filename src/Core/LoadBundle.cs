@@ -186,6 +186,13 @@ namespace Core
 
         private void UpdateRoom()
         {
+            // During the tutorial it puts its own pictures and lines once the room's bundles are there.
+            Tutorial tutorial = FindObjectOfType<Tutorial>();
+            if (tutorial != null && !PlayerPrefs.HasKey("TutorialCompleted"))
+            {
+                tutorial.StartTutorial();
+                return;
+            }
             Room room = FindObjectOfType<Room>();
             if (room != null)
             {
