@@ -162,7 +162,6 @@ namespace Example
             parts.WindowNoMoney = Window("WindowNoMoney", canvas);
             GameObject noMoneyGold = Label("NoMoneyGold", parts.WindowNoMoney, "Not enough coins");
             GameObject noMoneyDiamond = Label("NoMoneyDiamond", parts.WindowNoMoney, "Not enough diamonds");
-            GameObject noMoneyThird = Label("NoMoneyThird", parts.WindowNoMoney, "Not enough relation level");
             CloseButton("CloseNoMoney", parts.WindowNoMoney);
             parts.Purchaser = purchaserObject.AddComponent<Purchaser>();
             Inspector.Set(parts.Purchaser, "windowShop", parts.WindowShop);
@@ -170,7 +169,6 @@ namespace Example
             Inspector.Set(parts.Purchaser, "windowNoMoney", parts.WindowNoMoney);
             Inspector.Set(parts.Purchaser, "noMoneyGold", noMoneyGold);
             Inspector.Set(parts.Purchaser, "noMoneyDiamond", noMoneyDiamond);
-            Inspector.Set(parts.Purchaser, "noMoneyThird", noMoneyThird);
             Inspector.Set(parts.Purchaser, "goldIndicator", parts.GoldText);
             Inspector.Set(parts.Purchaser, "diamondIndicator", parts.DiamondText);
 

@@ -13,7 +13,6 @@ public class BaloonsController : MonoBehaviour
     [SerializeField] Room room;
     [SerializeField] Purchaser purchaser;
     [SerializeField] Transform startPoint;
-    [SerializeField] float startSpread = 1;
     [SerializeField] Transform finishPoint;
     [SerializeField] int maxBaloons = 10;
     [SerializeField] float chanceDiamonds = 0;
@@ -41,8 +40,7 @@ public class BaloonsController : MonoBehaviour
         GameController gameController = FindObjectOfType<GameController>();
         for (int i = 0; i < count; i++)
         {
-            Vector3 offset = new Vector3(Random.Range(-startSpread, startSpread), Random.Range(-startSpread, startSpread), 0);
-            GameObject go = Instantiate(baloonPrefab.gameObject, startPoint.position + offset, Quaternion.identity);
+            GameObject go = Instantiate(baloonPrefab.gameObject, startPoint.position, Quaternion.identity);
             go.transform.SetParent(startPoint);
             BaloonReward baloon = go.GetComponent<BaloonReward>();
             baloon.Room = room;

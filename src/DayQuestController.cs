@@ -14,8 +14,6 @@ public class DayQuestController : MonoBehaviour
     [SerializeField] private DayQuestParams[] dayQuestParams;
     [SerializeField] private Purchaser purchaser;
     [SerializeField] private WishIndicator foodIndicator;
-    [SerializeField] private WishIndicator cosmeticIndicator;
-    [SerializeField] private WishIndicator shampooIndicator;
 
     private GameController gameController;
     private bool isListeningFood;
@@ -51,8 +49,6 @@ public class DayQuestController : MonoBehaviour
         Init();
         if (purchaser == null) purchaser = FindObjectOfType<Purchaser>();
 
-        if (cosmeticIndicator != null) cosmeticIndicator.OnBuy += OnBuyCosmetic;
-        if (shampooIndicator != null) shampooIndicator.OnBuy += OnBuyShampoo;
         // While the tutorial runs it reports bought food itself (Tutorial.OnBuyFood).
         if (PlayerPrefs.HasKey("TutorialCompleted"))
             ListenFood();
@@ -62,8 +58,6 @@ public class DayQuestController : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (cosmeticIndicator != null) cosmeticIndicator.OnBuy -= OnBuyCosmetic;
-        if (shampooIndicator != null) shampooIndicator.OnBuy -= OnBuyShampoo;
         if (isListeningFood) foodIndicator.OnBuy -= OnBuyFood;
     }
 
@@ -92,16 +86,6 @@ public class DayQuestController : MonoBehaviour
         AddProgress(DayQuestTask.BuyFood);
     }
 
-    private void OnBuyCosmetic()
-    {
-        AddProgress(DayQuestTask.BuyCosmetic);
-    }
-
-    private void OnBuyShampoo()
-    {
-        AddProgress(DayQuestTask.BuyShampoo);
-    }
-
     /// <summary>
     /// The reward button of quest `index`: pays the reward once for the day's completion.
     /// </summary>
@@ -113,11 +97,9 @@ public class DayQuestController : MonoBehaviour
         if (quest.DayCompleted != Today || PlayerPrefs.GetInt(keyTaken) == 1)
             return;
 
-        if (purchaser == null) purchaser = FindObjectOfType<Purchaser>();
         purchaser.Gold += dayQuestParams[quest.ParamIndex].Reward;
         PlayerPrefs.SetInt(keyTaken, 1);
         quest.ButtonReward.gameObject.SetActive(false);
-        Debug.Log("Quest " + quest.ThisName + " reward: " + dayQuestParams[quest.ParamIndex].Reward);
 
         if (quest.DayQuestTask == DayQuestTask.BuyFood && OnTakeRewardFood != null)
             OnTakeRewardFood();

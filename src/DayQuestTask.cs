@@ -4,7 +4,5 @@
 public enum DayQuestTask
 {
     Play,       // play the quest's game
-    BuyFood,
-    BuyCosmetic,
-    BuyShampoo
+    BuyFood
 }

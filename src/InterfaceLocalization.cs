@@ -19,19 +19,9 @@ public class InterfaceLocalization : LoaderCsv {
     /// The cell of the current language; an empty string when the line is missing.
     /// </summary>
     public string GetWords(int line) {
-        string result = Box(langColumn, line);
+        if (gameController == null) gameController = FindObjectOfType<GameController>();
+        string result = Box(gameController.CurrentLanguage, line);
         if (result == null) return string.Empty;
         return result;
-    }
-
-    private int langColumn {
-        get {
-            if (gameController == null) gameController = FindObjectOfType<GameController>();
-            int language = gameController.CurrentLanguage;
-            if (language >= 1 && language <= 3) return language;
-            Debug.LogError("Error: Uncorrect language");
-            // Unknown language codes fall back to Russian after logging.
-            return 1;
-        }
     }
 }

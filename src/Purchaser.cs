@@ -39,8 +39,6 @@ public class Purchaser : MonoBehaviour
     [SerializeField]
     private GameObject noMoneyDiamond;
     [SerializeField]
-    private GameObject noMoneyThird;
-    [SerializeField]
     private Text goldIndicator;
     [SerializeField]
     private Text diamondIndicator;
@@ -187,18 +185,8 @@ public class Purchaser : MonoBehaviour
     {
         windowNoMoney.SetActive(true);
 
-        if (noMoneyGold != null)
-        {
-            noMoneyGold.SetActive(gold);
-        }
-        if (noMoneyDiamond != null)
-        {
-            noMoneyDiamond.SetActive(diamond);
-        }
-        if (noMoneyThird != null)
-        {
-            noMoneyThird.SetActive(third);
-        }
+        noMoneyGold.SetActive(gold);
+        noMoneyDiamond.SetActive(diamond);
     }
 
     public void SetPrice(int price)
@@ -243,7 +231,6 @@ public class Purchaser : MonoBehaviour
         Product product = Billing.GetProduct(productId);
         if (product == null)
         {
-            Debug.LogWarning("The store has no data for " + productId + ": its price is not known");
             return NoStorePrice;
         }
         return product.Price;
@@ -362,8 +349,6 @@ public class Purchaser : MonoBehaviour
         else if (productId == diamond25) Diamond += 25;
         else if (productId == diamond50) Diamond += 50;
         else if (productId == diamond100) Diamond += 100;
-
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Shop. Purchase " + productId);
 
         CompletePurchase(productId);
         EndTryPurchase();

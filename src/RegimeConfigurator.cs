@@ -14,21 +14,16 @@ public class RegimeConfigurator : MonoBehaviour
     }
 
     /// <summary>
-    /// Index of the current girl's zone that holds the hour (zones past midnight included), -1
-    /// when none does.
+    /// Index of the current girl's zone that holds the hour, -1 when none does.
     /// </summary>
     public int GetZonaNumber(float time)
     {
         GameController gameController = GetComponent<GameController>();
-        if (gameController == null) gameController = FindObjectOfType<GameController>();
         Zona[] zones = GirlZones(System.Convert.ToInt32(gameController.GirlName)).Zones;
 
         for (int i = 0; i < zones.Length; i++)
         {
-            bool inZona = zones[i].TimeIn <= zones[i].TimeOut
-                ? time >= zones[i].TimeIn && time < zones[i].TimeOut
-                : time >= zones[i].TimeIn || time < zones[i].TimeOut;
-            if (inZona) return i;
+            if (time >= zones[i].TimeIn && time < zones[i].TimeOut) return i;
         }
         return -1;
     }

@@ -106,14 +106,7 @@ public class Room : MonoBehaviour
             return;
         }
         int number = Random.Range(1, tables + 1);
-        if (folderName == gameController.FolderName)
-        {
-            questionAndAnswers.LoadQaCsv(number);
-        }
-        else
-        {
-            questionAndAnswers.LoadThisCsv(folderName, number);
-        }
+        questionAndAnswers.LoadQaCsv(number);
         if (SayRandomLine())
         {
             WishController wishController = FindObjectOfType<WishController>();
@@ -129,7 +122,7 @@ public class Room : MonoBehaviour
     /// </summary>
     public void TrySayThanksForResourses()
     {
-        if (purchaser == null || !purchaser.NecessaryThanks)
+        if (!purchaser.NecessaryThanks)
         {
             return;
         }
@@ -177,11 +170,6 @@ public class Room : MonoBehaviour
 
     bool SayRandomLine()
     {
-        if (questionAndAnswers.LinesCount == 0)
-        {
-            Debug.LogWarning("The phrase table is empty");
-            return false;
-        }
         string words = questionAndAnswers.GetWords(Random.Range(1, questionAndAnswers.LinesCount + 1));
         // GetWords gives "0" for a missing line; a blank line has no cell at all.
         if (string.IsNullOrEmpty(words) || words == "0")

@@ -10,9 +10,7 @@ namespace Blackjack
     {
         [SerializeField] private Sprite backSprite;
 
-        SpriteRenderer thisRenderer;
         Sprite cardSprite;
-        Vector3 finishPosition;
         bool open;
         Config config;
 
@@ -21,7 +19,6 @@ namespace Blackjack
 
         public Sprite CardSprite
         {
-            get { return cardSprite; }
             set
             {
                 cardSprite = value;
@@ -29,15 +26,10 @@ namespace Blackjack
             }
         }
 
-        public Vector3 FinishPosition
-        {
-            get { return finishPosition; }
-            set { finishPosition = value; }
-        }
+        public Vector3 FinishPosition { private get; set; }
 
         public bool Open
         {
-            get { return open; }
             set
             {
                 open = value;
@@ -47,7 +39,6 @@ namespace Blackjack
 
         public Config Config
         {
-            get { return config; }
             set { config = value; }
         }
 
@@ -69,19 +60,14 @@ namespace Blackjack
         {
             if (flight >= 1f) return;
 
-            if (config == null || config.CardSpeed <= 0f) flight = 1f;
-            else flight += Time.deltaTime * config.CardSpeed;
-
+            flight += Time.deltaTime * config.CardSpeed;
             if (flight > 1f) flight = 1f;
-            transform.position = Vector3.Lerp(startPosition, finishPosition, flight);
+            transform.position = Vector3.Lerp(startPosition, FinishPosition, flight);
         }
 
         void ShowSide()
         {
-            if (thisRenderer == null) thisRenderer = GetComponent<SpriteRenderer>();
-            if (thisRenderer == null) return;
-
-            thisRenderer.sprite = open ? cardSprite : backSprite;
+            GetComponent<SpriteRenderer>().sprite = open ? cardSprite : backSprite;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Blackjack
         /// </summary>
         public void AddCoins(int value)
         {
-            GetController().YouCoins -= value;
+            controller.YouCoins -= value;
             bet += value;
             ShowPile();
         }
@@ -37,11 +37,10 @@ namespace Blackjack
         /// </summary>
         public void MakeGirlBid()
         {
-            Controller c = GetController();
             int value = bet - girlBet;
             if (value <= 0) return;
 
-            c.GirlCoins -= value;
+            controller.GirlCoins -= value;
             girlBet += value;
             ShowPile();
         }
@@ -65,12 +64,6 @@ namespace Blackjack
         void ShowPile()
         {
             if (betIndicator != null) betIndicator.text = (bet + girlBet).ToString();
-        }
-
-        Controller GetController()
-        {
-            if (controller == null) controller = FindObjectOfType<Controller>();
-            return controller;
         }
     }
 }

@@ -85,11 +85,6 @@ namespace Core
             UpdateText();
         }
 
-        private void OnDestroy()
-        {
-            Input.location.Stop();
-        }
-
         // The device gives floats: keep their shortest decimal form, so 55.7558f stays 55.7558.
         private double ToDouble(float value)
         {

@@ -45,17 +45,7 @@ namespace Core
 
         private string girlName;
         private string folderName;
-        private int shownGirl = -1;
-        private int openedRoomInRegime = -1;
-        private float volumeMusic = 1f;
-        private float soundVolume = 1f;
         private float nextConsumptionCheck;
-
-        private int sunRiseHour = 7;
-        private int sunSetHour = 20;
-        private string city = string.Empty;
-        private string currentWeatherDescription = string.Empty;
-        private string weatherPath = "Clear";
 
         private void Awake()
         {
@@ -105,19 +95,15 @@ namespace Core
         /// <summary>
         /// The girl the selection screen showed last; StartRoom starts her (-1: none shown).
         /// </summary>
-        public int ShownGirl
-        {
-            get { return shownGirl; }
-            set { shownGirl = value; }
-        }
+        public int ShownGirl { get; set; } = -1;
 
         public void StartRoom()
         {
-            if (shownGirl >= 0)
+            if (ShownGirl >= 0)
             {
-                GirlName = shownGirl.ToString();
+                GirlName = ShownGirl.ToString();
             }
-            openedRoomInRegime = -1;
+            OpenedRoomInRegime = -1;
             SceneManager.LoadScene("2_Rooms");
         }
 
@@ -133,7 +119,7 @@ namespace Core
         {
             get
             {
-                int language = PlayerPrefs.HasKey("Language") ? PlayerPrefs.GetInt("Language") : defaultLanguage;
+                int language = PlayerPrefs.GetInt("Language");
                 if (language < 1 || language > 3) language = defaultLanguage;
                 return language;
             }
@@ -290,8 +276,7 @@ namespace Core
         private GirlRegime FindNextRegime(out float hours)
         {
             hours = 0;
-            GirlRegime[] girlsRegimes = CurrentGirlsRegimes();
-            if (girlsRegimes == null) return null;
+            GirlRegime[] girlsRegimes = regimes[currentRegime].regimes[Convert.ToInt32(GirlName)].girlsRegimes;
 
             float now = DateTime.Now.Hour + DateTime.Now.Minute / 60f + DateTime.Now.Second / 3600f;
             GirlRegime today = null;
@@ -314,24 +299,10 @@ namespace Core
             return tomorrow;
         }
 
-        private GirlRegime[] CurrentGirlsRegimes()
-        {
-            int girl;
-            if (regimes == null || currentRegime < 0 || currentRegime >= regimes.Length) return null;
-            if (!int.TryParse(GirlName, out girl)) return null;
-            GirlsRegime[] girlsRegimes = regimes[currentRegime].regimes;
-            if (girlsRegimes == null || girl < 0 || girl >= girlsRegimes.Length) return null;
-            return girlsRegimes[girl].girlsRegimes;
-        }
-
         /// <summary>
         /// Regime entry of the opened room, -1 when none is open.
         /// </summary>
-        public int OpenedRoomInRegime
-        {
-            get { return openedRoomInRegime; }
-            set { openedRoomInRegime = value; }
-        }
+        public int OpenedRoomInRegime { get; set; } = -1;
 
         public int OpenedRoomInScroll { get; set; }
         public int OpenedRoomZonaNumber { get; set; }
@@ -359,21 +330,15 @@ namespace Core
         /// </summary>
         public bool IsRoomLocked(string roomName)
         {
-            int girl;
-            if (roomPropetries == null || !int.TryParse(GirlName, out girl)) return false;
+            int girl = Convert.ToInt32(GirlName);
             foreach (var room in roomPropetries)
             {
                 if (room.RoomName == roomName)
                 {
-                    return PriceAt(room.Price, girl) > 0 || PriceAt(room.PriceInDiamonds, girl) > 0 || PriceAt(room.RelationLevel, girl) > 0;
+                    return room.Price[girl] > 0 || room.PriceInDiamonds[girl] > 0 || room.RelationLevel[girl] > 0;
                 }
             }
             return false;
-        }
-
-        private static int PriceAt(int[] prices, int girl)
-        {
-            return prices != null && girl >= 0 && girl < prices.Length ? prices[girl] : 0;
         }
 
         /// <summary>
@@ -384,15 +349,7 @@ namespace Core
             folderName = roomName;
             PlayerPrefs.SetString("SelectedRoom", roomName);
 
-            LoadBundle loadBundle = FindObjectOfType<LoadBundle>();
-            if (loadBundle != null)
-            {
-                loadBundle.ShowWindow(roomName.ToLower(), false);
-            }
-            else
-            {
-                Debug.LogWarning("LoadRoom " + roomName + ": no LoadBundle in the scene");
-            }
+            FindObjectOfType<LoadBundle>().ShowWindow(roomName.ToLower(), false);
         }
 
         #endregion
@@ -401,24 +358,16 @@ namespace Core
 
         public float VolumeMusic
         {
-            get { return volumeMusic; }
-            set
-            {
-                volumeMusic = value;
-                if (music != null) music.volume = value;
-            }
+            set { music.volume = value; }
         }
 
         public float SoundVolume
         {
-            get { return soundVolume; }
             set
             {
-                soundVolume = value;
-                if (sounds == null) return;
                 foreach (var sound in sounds)
                 {
-                    if (sound != null) sound.volume = value;
+                    sound.volume = value;
                 }
             }
         }
@@ -427,35 +376,11 @@ namespace Core
 
         #region Weather
 
-        public int SunRiseHour
-        {
-            get { return sunRiseHour; }
-            set { sunRiseHour = value; }
-        }
-
-        public int SunSetHour
-        {
-            get { return sunSetHour; }
-            set { sunSetHour = value; }
-        }
-
-        public string City
-        {
-            get { return city; }
-            set { city = value; }
-        }
-
-        public string CurrentWeatherDescription
-        {
-            get { return currentWeatherDescription; }
-            set { currentWeatherDescription = value; }
-        }
-
-        public string WeatherPath
-        {
-            get { return weatherPath; }
-            set { weatherPath = value; }
-        }
+        public int SunRiseHour { get; set; } = 7;
+        public int SunSetHour { get; set; } = 20;
+        public string City { get; set; } = string.Empty;
+        public string CurrentWeatherDescription { get; set; } = string.Empty;
+        public string WeatherPath { get; set; } = "Clear";
 
         #endregion
 
@@ -501,7 +426,7 @@ namespace Core
         {
             string key = GirlName + name;
             int now = SecondsNow;
-            if (!PlayerPrefs.HasKey(key) || perHour <= 0)
+            if (!PlayerPrefs.HasKey(key))
             {
                 PlayerPrefs.SetString(key, now.ToString());
                 return 0;

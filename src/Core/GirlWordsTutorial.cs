@@ -13,16 +13,12 @@ namespace Core {
         private GameController gameController;
         private string loadedFileName = string.Empty;
 
-        private void Start() {
-            LoadGirlTable();
-        }
-
         /// <summary>
         /// The line of tutorial step `line` in the current language; an empty string when missing.
         /// </summary>
         public string GetWords(int line) {
             LoadGirlTable();
-            string result = Box(langColumn, line);
+            string result = Box(gameController.CurrentLanguage, line);
             if (result == null) return string.Empty;
             return result;
         }
@@ -34,16 +30,6 @@ namespace Core {
             if (fileName == loadedFileName) return;
             loadedFileName = fileName;
             UpdateCsv(fileName);
-        }
-
-        private int langColumn {
-            get {
-                int language = gameController.CurrentLanguage;
-                if (language >= 1 && language <= 3) return language;
-                Debug.LogError("Error: Uncorrect language");
-                // Unknown language codes fall back to Russian after logging.
-                return 1;
-            }
         }
     }
 }

@@ -36,18 +36,12 @@ namespace Core
 
         /// <summary>
         /// Loads the room's bundle and its language bundle, then shows the room's window from them.
-        /// With reload the bundles are downloaded again.
         /// </summary>
-        public void ShowWindow(string bundleName, bool reload)
+        public void ShowWindow(string bundleName, bool b)
         {
             GameController gameController = FindObjectOfType<GameController>();
             string roomBundle = (gameController.GirlName + bundleName).ToLower();
             string langBundle = roomBundle + gameController.LangPrefix.ToLower();
-            if (reload)
-            {
-                Unload(roomBundle);
-                Unload(langBundle);
-            }
             Load(roomBundle, false, loaded =>
             {
                 if (loaded)
@@ -106,7 +100,7 @@ namespace Core
         /// <summary>
         /// The voice clip from the loaded bundles, or null when it is not there.
         /// </summary>
-        public AudioClip GetGirlsPhrase(string prefabName, bool logMissing)
+        public AudioClip GetGirlsPhrase(string prefabName, bool b)
         {
             foreach (var bundle in bundles.Values)
             {
@@ -115,10 +109,6 @@ namespace Core
                 {
                     return clip;
                 }
-            }
-            if (logMissing)
-            {
-                Debug.LogWarning("Phrase " + prefabName + " is not in the loaded bundles");
             }
             return null;
         }
@@ -171,17 +161,6 @@ namespace Core
                 }
             }
             onLoaded(true);
-        }
-
-        private void Unload(string bundleName)
-        {
-            AssetBundle bundle;
-            if (bundles.TryGetValue(bundleName, out bundle))
-            {
-                bundle.Unload(false);
-                bundles.Remove(bundleName);
-                skins.Remove(bundleName);
-            }
         }
 
         private void UpdateRoom()

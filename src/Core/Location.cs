@@ -96,39 +96,22 @@ namespace Core
         // The weather events are static: only the reply this component asked for is taken.
         private void OnWeatherAvailable()
         {
-            if (!waitingForWeather || !weather.Available || weather.Info == null)
+            if (!waitingForWeather || !weather.Available)
                 return;
             waitingForWeather = false;
 
             WeatherInfo.Info info = weather.Info;
             latitude = weather.Latitude;
             longitude = weather.Longitude;
-            if (info.City != null && info.City.Coordinates != null)
-            {
-                latitude = info.City.Coordinates.Latitude;
-                longitude = info.City.Coordinates.Longitude;
-            }
-            if (info.Temperature != null)
-                temperature = (float)info.Temperature.Current;
-
-            if (gameController == null) gameController = FindObjectOfType<GameController>();
-            if (info.Weather != null)
-            {
-                currentWeather = info.Weather.Value;
-                gameController.CurrentWeatherDescription = info.Weather.Value;
-                string group = WeatherGroup(info.Weather.Number);
-                if (group != null)
-                    gameController.WeatherPath = group;
-            }
-            if (info.City != null)
-            {
-                gameController.City = info.City.Name;
-                if (info.City.Sun != null)
-                {
-                    gameController.SunRiseHour = LocalHour(info.City.Sun.Rise);
-                    gameController.SunSetHour = LocalHour(info.City.Sun.Set);
-                }
-            }
+            temperature = (float)info.Temperature.Current;
+            currentWeather = info.Weather.Value;
+            gameController.CurrentWeatherDescription = info.Weather.Value;
+            string group = WeatherGroup(info.Weather.Number);
+            if (group != null)
+                gameController.WeatherPath = group;
+            gameController.City = info.City.Name;
+            gameController.SunRiseHour = LocalHour(info.City.Sun.Rise);
+            gameController.SunSetHour = LocalHour(info.City.Sun.Set);
 
             if (debugging)
                 Debug.Log("#LWI# Weather: " + currentWeather + ", " + temperature + " in " + gameController.City);
@@ -145,8 +128,6 @@ namespace Core
         // The service gives the sun times in UTC without a zone mark.
         private int LocalHour(DateTime time)
         {
-            if (time.Kind == DateTimeKind.Local)
-                return time.Hour;
             return DateTime.SpecifyKind(time, DateTimeKind.Utc).ToLocalTime().Hour;
         }
 

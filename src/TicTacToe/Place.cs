@@ -19,9 +19,6 @@ namespace TicTacToe
 
         void OnMouseDown()
         {
-            if (field == null) field = FindObjectOfType<TicTacToeField>();
-            if (field == null) return;
-
             if (state != State.Free || !field.CanStep || field.IsGameOver) return;
 
             // Step reads the cell's state, so it is marked first.
