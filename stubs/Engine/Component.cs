@@ -14,35 +14,11 @@ namespace UnityEngine
 
         public Transform transform { get { return owner != null ? owner.transform : null; } }
 
-        public string tag
-        {
-            get { return owner.tag; }
-            set { owner.tag = value; }
-        }
-
         internal override string GetName() { return owner != null ? owner.name : base.GetName(); }
-
-        internal override void SetName(string value)
-        {
-            if (owner != null)
-                owner.name = value;
-            else
-                base.SetName(value);
-        }
 
         public T GetComponent<T>()
         {
             return owner.GetComponent<T>();
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return owner.GetComponents<T>();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return owner.GetComponentInChildren<T>();
         }
 
         public void SendMessage(string methodName)
@@ -63,19 +39,6 @@ namespace UnityEngine
         public bool enabled
         {
             get { return isEnabled; }
-            set
-            {
-                if (isEnabled == value)
-                    return;
-                isEnabled = value;
-                if (owner != null && owner.activeInHierarchy)
-                {
-                    if (value)
-                        Engine.CallEnable(this);
-                    else
-                        Engine.CallDisable(this);
-                }
-            }
         }
 
         internal bool EnabledFlag

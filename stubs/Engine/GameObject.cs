@@ -96,15 +96,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> found = new List<T>();
-            foreach (Component c in components)
-                if (c is T && !c.destroyed)
-                    found.Add((T)(object)c);
-            return found.ToArray();
-        }
-
         // Like Unity: only objects active in the hierarchy are searched.
         public T GetComponentInChildren<T>()
         {

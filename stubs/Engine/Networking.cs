@@ -1,7 +1,4 @@
 // Stand-in for the namespace UnityEngine.Networking, which the scripts import without using anything from it.
 namespace UnityEngine.Networking
 {
-    internal static class NamespaceMarker
-    {
-    }
 }

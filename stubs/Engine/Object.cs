@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         private string objectName = "";
         internal bool destroyed;
-        internal bool keepOnLoad;
 
         public string name
         {
@@ -30,11 +29,6 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y)
         {
             return !(x == y);
-        }
-
-        public static implicit operator bool(Object obj)
-        {
-            return (object)obj != null && !obj.destroyed;
         }
 
         public override bool Equals(object other)
@@ -95,11 +89,9 @@ namespace UnityEngine
             Engine.QueueDestroy(obj, t);
         }
 
-        // Scenes are never unloaded here, so this only marks the object.
+        // Scenes are never unloaded here, so there is nothing to keep.
         public static void DontDestroyOnLoad(Object target)
         {
-            if ((object)target != null)
-                target.keepOnLoad = true;
         }
     }
 }

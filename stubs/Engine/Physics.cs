@@ -6,12 +6,10 @@ namespace UnityEngine
     public struct Ray
     {
         public Vector3 origin;
-        public Vector3 direction;
 
         public Ray(Vector3 origin, Vector3 direction)
         {
             this.origin = origin;
-            this.direction = direction;
         }
     }
 
@@ -88,8 +86,6 @@ namespace UnityEngine
         }
 
         public GameObject gameObject { get { return other; } }
-
-        public Transform transform { get { return other != null ? other.transform : null; } }
     }
 
     public class Collision2D

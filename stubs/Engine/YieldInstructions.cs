@@ -35,20 +35,13 @@ namespace UnityEngine
     }
 
     // Waits while keepWaiting is true.
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-
-        public object Current { get { return null; } }
-
-        public bool MoveNext() { return keepWaiting; }
-
-        public void Reset() { }
     }
 
     // Nothing loads in the background here, so an operation is done when it is returned.
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
     }
 }

@@ -59,11 +59,6 @@ namespace UnityEngine
             return names.ToArray();
         }
 
-        public bool Contains(string name)
-        {
-            return Find(name) != null;
-        }
-
         public T LoadAsset<T>(string name) where T : Object
         {
             return LoadAsset(name, typeof(T)) as T;
@@ -86,10 +81,6 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects)
         {
             unloaded = true;
-            if (unloadAllLoadedObjects)
-                foreach (Object asset in loaded.Values)
-                    if (asset != null)
-                        Destroy(asset);
             loaded.Clear();
         }
 
@@ -118,17 +109,8 @@ namespace UnityEngine
                     seconds = 1f;
                 return AudioClip.Placeholder(name, seconds);
             }
-            if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
-            {
-                // A prefab: kept out of the scene until instantiated.
-                GameObject prefab = Engine.Prefab(name);
-                if (type == typeof(GameObject) || type == typeof(Object))
-                    return prefab;
-                return type == typeof(Transform) ? prefab.transform : prefab.AddComponent(type);
-            }
-            Object asset = (Object)Activator.CreateInstance(type, true);
-            asset.name = name;
-            return asset;
+            // A prefab: kept out of the scene until instantiated.
+            return Engine.Prefab(name);
         }
     }
 }

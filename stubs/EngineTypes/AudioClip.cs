@@ -9,14 +9,6 @@ namespace UnityEngine
         {
         }
 
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            AudioClip clip = new AudioClip();
-            clip.name = name;
-            clip.length = frequency > 0 ? (float)lengthSamples / frequency : 0f;
-            return clip;
-        }
-
         internal static AudioClip Placeholder(string name, float seconds)
         {
             AudioClip clip = new AudioClip();

@@ -11,19 +11,10 @@ namespace UnityEngine
         // The clip of every Play call, in order (null when no clip was set).
         [System.NonSerialized]
         public readonly List<AudioClip> PlayedClips = new List<AudioClip>();
-        [System.NonSerialized]
-        private float playStartTime = -1f;
-
-        // Playing until the clip's length has passed in game time.
-        public bool isPlaying
-        {
-            get { return clip != null && playStartTime >= 0f && Time.time - playStartTime < clip.length; }
-        }
 
         public void Play()
         {
             PlayedClips.Add(clip);
-            playStartTime = Time.time;
         }
     }
 }

@@ -3,18 +3,12 @@ namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
     {
-        [System.NonSerialized]
-        private bool playing;
-
-        public bool isPlaying { get { return playing; } }
-
         // Every Play call counted.
         [System.NonSerialized]
         public int PlayCount;
 
         public void Play()
         {
-            playing = true;
             PlayCount++;
         }
     }

@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         [SerializeField] private Material m_Material;
         [System.NonSerialized] private bool ownMaterial;
-        public bool enabled = true;
         public int sortingOrder;
 
         // As in Unity, reading material gives this renderer its own copy of the shared one.
@@ -26,11 +25,6 @@ namespace UnityEngine
                     ownMaterial = true;
                 }
                 return m_Material;
-            }
-            set
-            {
-                m_Material = value;
-                ownMaterial = true;
             }
         }
     }

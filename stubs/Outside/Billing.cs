@@ -43,18 +43,8 @@ namespace UnityEngine.Purchasing
     // A store product as a shop shows it.
     public class Product
     {
-        public string Id { get; private set; }
-        public string Title { get; private set; }
         // The price as the store writes it for the buyer, e.g. "0.99".
         public string Price { get; private set; }
         public string Currency { get; private set; }
-
-        public Product(string id, string title, string price, string currency)
-        {
-            Id = id;
-            Title = title;
-            Price = price;
-            Currency = currency;
-        }
     }
 }

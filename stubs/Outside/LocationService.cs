@@ -5,7 +5,6 @@ namespace UnityEngine
     public enum LocationServiceStatus
     {
         Stopped,
-        Initializing,
         Running,
         Failed
     }
@@ -27,7 +26,7 @@ namespace UnityEngine
         public LocationInfo lastData { get; set; }
 
         // A stopped service runs at once when allowed and fails otherwise; a status the host has
-        // set already (such as Initializing) is left as it is.
+        // set already is left as it is.
         public void Start()
         {
             if (status == LocationServiceStatus.Stopped)

@@ -24,7 +24,7 @@ namespace SimpleJSON
 		public virtual JSONNode this[string aKey] { get { return null; } set {} }
 		public virtual JSONNode this[int aIndex] { get { return null; } set {} }
 
-		public virtual string Value { get { return ""; } set {} }
+		public virtual string Value { get { return ""; } }
 		public virtual int Count { get { return 0; } }
 
 		public virtual JSONNode Remove (string aKey) { return null; }
@@ -38,21 +38,6 @@ namespace SimpleJSON
 
 		public virtual void Serialize (BinaryWriter aWriter) {}
 
-		public virtual int AsInt {
-			get {
-				int i;
-				if (int.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
-					return i;
-				return (int)AsDouble;
-			}
-			set { Value = value.ToString(CultureInfo.InvariantCulture); }
-		}
-
-		public virtual float AsFloat {
-			get { return (float)AsDouble; }
-			set { Value = value.ToString("R", CultureInfo.InvariantCulture); }
-		}
-
 		public virtual double AsDouble {
 			get {
 				double d;
@@ -60,26 +45,9 @@ namespace SimpleJSON
 					return d;
 				return 0.0;
 			}
-			set { Value = value.ToString("R", CultureInfo.InvariantCulture); }
-		}
-
-		public virtual bool AsBool {
-			get {
-				bool b;
-				if (bool.TryParse(Value, out b))
-					return b;
-				return AsDouble != 0.0;
-			}
-			set { Value = value ? "true" : "false"; }
 		}
 
 		public virtual JSONArray AsArray { get { return this as JSONArray; } }
-		public virtual JSONClass AsObject { get { return this as JSONClass; } }
-
-		public static implicit operator JSONNode (string s)
-		{
-			return new JSONData(s);
-		}
 
 		public static implicit operator string (JSONNode d)
 		{
@@ -158,49 +126,16 @@ namespace SimpleJSON
 					return new JSONLazyCreator(this);
 				return m_List[aIndex];
 			}
-			set {
-				if (aIndex < 0 || aIndex >= m_List.Count)
-					m_List.Add(value);
-				else
-					m_List[aIndex] = value;
-			}
 		}
 
-		// An array has no keys: reading gives a null node, writing appends.
+		// An array has no keys: reading gives a null node.
 		public override JSONNode this[string aKey] {
 			get { return new JSONLazyCreator(this); }
-			set { m_List.Add(value); }
-		}
-
-		public override int Count {
-			get { return m_List.Count; }
 		}
 
 		public override void Add (string aKey, JSONNode aItem)
 		{
 			m_List.Add(aItem);
-		}
-
-		public override JSONNode Remove (int aIndex)
-		{
-			if (aIndex < 0 || aIndex >= m_List.Count)
-				return null;
-			JSONNode tmp = m_List[aIndex];
-			m_List.RemoveAt(aIndex);
-			return tmp;
-		}
-
-		public override JSONNode Remove (JSONNode aNode)
-		{
-			for (int i = 0; i < m_List.Count; i++)
-			{
-				if (ReferenceEquals(m_List[i], aNode))
-				{
-					m_List.RemoveAt(i);
-					return aNode;
-				}
-			}
-			return null;
 		}
 
 		public override IEnumerable<JSONNode> Childs {
@@ -270,10 +205,6 @@ namespace SimpleJSON
 		private bool m_IsString;
 
 		public JSONData (string aData) { m_Data = aData; m_IsString = aData != null; }
-		public JSONData (int aData) { AsInt = aData; }
-		public JSONData (float aData) { AsFloat = aData; }
-		public JSONData (double aData) { AsDouble = aData; }
-		public JSONData (bool aData) { AsBool = aData; }
 
 		private JSONData (string aToken, bool aIsString) { m_Data = aToken; m_IsString = aIsString; }
 
@@ -285,34 +216,6 @@ namespace SimpleJSON
 
 		public override string Value {
 			get { return m_Data; }
-			set { m_Data = value; m_IsString = value != null; }
-		}
-
-		public override int AsInt {
-			get { return base.AsInt; }
-			set { m_Data = value.ToString(CultureInfo.InvariantCulture); m_IsString = false; }
-		}
-
-		public override float AsFloat {
-			get { return base.AsFloat; }
-			set { SetNumber(value); }
-		}
-
-		public override double AsDouble {
-			get { return base.AsDouble; }
-			set { SetNumber(value); }
-		}
-
-		public override bool AsBool {
-			get { return base.AsBool; }
-			set { m_Data = value ? "true" : "false"; m_IsString = false; }
-		}
-
-		// NaN and infinities have no JSON number form and are kept as strings.
-		private void SetNumber (double aValue)
-		{
-			m_Data = aValue.ToString("R", CultureInfo.InvariantCulture);
-			m_IsString = double.IsNaN(aValue) || double.IsInfinity(aValue);
 		}
 
 		public override string ToString ()
@@ -337,93 +240,28 @@ namespace SimpleJSON
 	}
 
 	/// <summary>
-	/// What indexing gives for a key or index that is not there. It equals null; assigning through
-	/// it creates the missing object or array in its parent.
+	/// What indexing gives for a key or index that is not there. It equals null.
 	/// </summary>
 	public class JSONLazyCreator : JSONNode
 	{
-		private JSONNode m_Node;
-		private string m_Key;
-
 		public JSONLazyCreator (JSONNode aNode)
 		{
-			m_Node = aNode;
-			m_Key = null;
 		}
 
 		public JSONLazyCreator (JSONNode aNode, string aKey)
 		{
-			m_Node = aNode;
-			m_Key = aKey;
-		}
-
-		private void Set (JSONNode aVal)
-		{
-			// The parent may itself be a lazy node, which compares equal to null.
-			if (ReferenceEquals(m_Node, null))
-				return;
-			if (m_Key == null)
-				m_Node.Add(aVal);
-			else
-				m_Node.Add(m_Key, aVal);
-			m_Node = null;
 		}
 
 		public override JSONNode this[int aIndex] {
 			get { return new JSONLazyCreator(this); }
-			set {
-				JSONArray tmp = new JSONArray();
-				tmp.Add(value);
-				Set(tmp);
-			}
 		}
 
 		public override JSONNode this[string aKey] {
 			get { return new JSONLazyCreator(this, aKey); }
-			set {
-				JSONClass tmp = new JSONClass();
-				tmp.Add(aKey, value);
-				Set(tmp);
-			}
-		}
-
-		public override void Add (JSONNode aItem)
-		{
-			JSONArray tmp = new JSONArray();
-			tmp.Add(aItem);
-			Set(tmp);
-		}
-
-		public override void Add (string aKey, JSONNode aItem)
-		{
-			JSONClass tmp = new JSONClass();
-			tmp.Add(aKey, aItem);
-			Set(tmp);
-		}
-
-		public override string Value {
-			get { return ""; }
-			set { Set(new JSONData(value)); }
-		}
-
-		public override int AsInt {
-			get { return 0; }
-			set { Set(new JSONData(value)); }
-		}
-
-		public override float AsFloat {
-			get { return 0f; }
-			set { Set(new JSONData(value)); }
 		}
 
 		public override double AsDouble {
 			get { return 0.0; }
-			set { Set(new JSONData(value)); }
-		}
-
-		public override bool AsBool {
-			get { return false; }
-			set { Set(new JSONData(value)); }
 		}
 
 		public override string ToString ()

@@ -30,8 +30,6 @@ namespace UTNotifications
         public abstract void CancelNotification(int id);
         public abstract void SetBadge(int bandgeNumber);
 
-        public abstract bool Initialized { get; }
-        public abstract int Badge { get; }
         // Pending notifications in the order they were scheduled.
         public abstract ReadOnlyCollection<ScheduledNotification> Scheduled { get; }
 
@@ -72,19 +70,6 @@ namespace UTNotifications
     internal sealed class LocalManager : Manager
     {
         private readonly List<ScheduledNotification> scheduled = new List<ScheduledNotification>();
-        private bool initialized;
-        private int badge;
-
-        public override bool Initialized
-        {
-            get { return initialized; }
-        }
-
-        public override int Badge
-        {
-            get { return badge; }
-        }
-
         public override ReadOnlyCollection<ScheduledNotification> Scheduled
         {
             get { return scheduled.AsReadOnly(); }
@@ -92,7 +77,6 @@ namespace UTNotifications
 
         public override bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false)
         {
-            initialized = true;
             return true;
         }
 
@@ -110,7 +94,6 @@ namespace UTNotifications
 
         public override void SetBadge(int bandgeNumber)
         {
-            badge = bandgeNumber;
         }
     }
 }
