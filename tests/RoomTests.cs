@@ -232,7 +232,7 @@ namespace Tests
                 "windowShop", new GameObject("Shop"), "skinBuyWindow", buyWindow, "ButtonBuySkin", buy.GetComponent<ButtonBuySkin>());
             GameObject defaultFrame = new GameObject("DefaultFrame"), skinFrame = new GameObject("SkinFrame");
             foreach (bool isDefault in new[] { true, false })
-                Add<ButtonSkin>(Make(isDefault ? "DefaultSkin" : "Skin1", group), "skinButtonsController", skins, "skinName", "skin1", "defaultSkin", isDefault,
+                Add<ButtonSkin>(Make(isDefault ? "DefaultSkin" : "Skin1", group), "skinButtonsController", skins, "skinName", "Skin1", "defaultSkin", isDefault,
                     "frame", isDefault ? defaultFrame : skinFrame, "framesOthers", new[] { isDefault ? skinFrame : defaultFrame },
                     "previewPath", path + "preview", "price", 100).gameObject.SetActive(true);
             go.SetActive(true);

@@ -20,7 +20,8 @@ namespace Core
         [SerializeField] private Transform weatherParent = null;
 
         private Dictionary<string, AssetBundle> bundles = new Dictionary<string, AssetBundle>();
-        private List<string> skins = new List<string>();
+        // Bundle key -> the skin's name, under which ButtonSkin saves its "On" flag.
+        private Dictionary<string, string> skins = new Dictionary<string, string>();
 
         public int BundleVersion { get { return bundleVersion; } }
 
@@ -42,11 +43,11 @@ namespace Core
             GameController gameController = FindObjectOfType<GameController>();
             string roomBundle = (gameController.GirlName + bundleName).ToLower();
             string langBundle = roomBundle + gameController.LangPrefix.ToLower();
-            Load(roomBundle, false, loaded =>
+            Load(roomBundle, loaded =>
             {
                 if (loaded)
                 {
-                    Load(langBundle, false, langLoaded => UpdateRoom());
+                    Load(langBundle, langLoaded => UpdateRoom());
                 }
             });
         }
@@ -57,7 +58,8 @@ namespace Core
         /// </summary>
         public void LoadSkin(string skinName, Action<bool> onLoaded)
         {
-            Load(skinName, true, onLoaded);
+            skins[skinName.ToLower()] = skinName;
+            Load(skinName, onLoaded);
         }
 
         public GameObject CreateFromPrefab(string prefabPath, PrefabType prefabType)
@@ -74,8 +76,9 @@ namespace Core
             GameObject prefab = null;
             foreach (var bundle in bundles)
             {
-                bool isSkin = skins.Contains(bundle.Key);
-                bool skinOn = isSkin && PlayerPrefs.GetInt(bundle.Key + "On") == 1;
+                string skinName;
+                bool isSkin = skins.TryGetValue(bundle.Key, out skinName);
+                bool skinOn = isSkin && PlayerPrefs.GetInt(skinName + "On") == 1;
                 bool allowed = bundleName == null ? !isSkin || skinOn : bundle.Key == bundleName.ToLower();
                 GameObject asset = allowed ? bundle.Value.LoadAsset<GameObject>(prefabPath) : null;
                 if (asset != null && (prefab == null || skinOn))
@@ -118,7 +121,7 @@ namespace Core
         /// </summary>
         public void DownloadGame(string gameName)
         {
-            Load("game" + gameName, false, loaded =>
+            Load("game" + gameName, loaded =>
             {
                 if (loaded)
                 {
@@ -129,7 +132,7 @@ namespace Core
             });
         }
 
-        private void Load(string bundleName, bool skin, Action<bool> onLoaded)
+        private void Load(string bundleName, Action<bool> onLoaded)
         {
             bundleName = bundleName.ToLower();
             if (bundles.ContainsKey(bundleName))
@@ -137,10 +140,10 @@ namespace Core
                 onLoaded(true);
                 return;
             }
-            StartCoroutine(Download(bundleName, skin, onLoaded));
+            StartCoroutine(Download(bundleName, onLoaded));
         }
 
-        private IEnumerator Download(string bundleName, bool skin, Action<bool> onLoaded)
+        private IEnumerator Download(string bundleName, Action<bool> onLoaded)
         {
             string url = BundlePath(bundleName);
             WWW www = WWW.LoadFromCacheOrDownload(url, BundleVersion);
@@ -155,10 +158,6 @@ namespace Core
             if (!bundles.ContainsKey(bundleName))
             {
                 bundles.Add(bundleName, www.assetBundle);
-                if (skin)
-                {
-                    skins.Add(bundleName);
-                }
             }
             onLoaded(true);
         }
