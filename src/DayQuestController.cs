@@ -52,8 +52,6 @@ public class DayQuestController : MonoBehaviour
         // While the tutorial runs it reports bought food itself (Tutorial.OnBuyFood).
         if (PlayerPrefs.HasKey("TutorialCompleted"))
             ListenFood();
-
-        CountPlayedGame();
     }
 
     private void OnDestroy()
@@ -118,6 +116,8 @@ public class DayQuestController : MonoBehaviour
                 quest.DayQuestTask = param.DayQuestTask;
                 quest.Count = param.Count;
             }
+            // Here rather than in Start: ButtonShowDayQuest.Start may ask AllQuestsComplete first.
+            CountPlayedGame();
         }
         CheckNewDay();
     }

@@ -34,9 +34,13 @@ namespace Tests
                     "addTextAnimator", Part<Animator>(key + "Anim"), "zeroIndicator", new GameObject(key + "Zero")).gameObject.SetActive(true);
         }
 
-        private DayQuestController Quests(params DayQuestParams[] settings)
+        private DayQuestController Quests(params DayQuestParams[] settings) => Quests(false, settings);
+
+        private DayQuestController Quests(bool buttonFirst, params DayQuestParams[] settings)
         {
             Scene();
+            Action button = () => Add<ButtonShowDayQuest>(Make("DayQuestButton"), "exclamationMark", new GameObject("Mark"), "border", new GameObject("Border")).gameObject.SetActive(true);
+            if (buttonFirst) button();
             DayQuest[] quests = settings.Select((p, i) => new DayQuest
             {
                 ThisName = "DQ" + i, ParamIndex = i, CountIndicator = Part<Text>("Count" + i), CurrentCountIndicator = Part<Text>("Current" + i),
@@ -45,7 +49,7 @@ namespace Tests
             DayQuestController controller = Add<DayQuestController>(Make("DayQuest"), "window", Make("QuestWindow"), "dayQuests", quests,
                 "dayQuestParams", settings, "foodIndicator", GameObject.Find("food"));
             controller.gameObject.SetActive(true);
-            Add<ButtonShowDayQuest>(Make("DayQuestButton"), "exclamationMark", new GameObject("Mark"), "border", new GameObject("Border")).gameObject.SetActive(true);
+            if (!buttonFirst) button();
             Run(0.1f);
             return controller;
         }
@@ -115,6 +119,16 @@ namespace Tests
             Tap("DayQuestButton", "OnPress");
             Assert.True(!Visible("Reward0") && Visible("Reward1"));
             Assert.Equal("30 1 1", Purchaser.SavedGold + " " + foodRewards + " " + closed);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheGameJustPlayedCompletingTheLastQuestHidesTheButtonsMarkWhicheverStartsFirst(bool buttonFirst)
+        {
+            PlayerPrefs.SetString("LastMiniGame", "Sushi");
+            Quests(buttonFirst, Quest(DayQuestTask.Play, 1, 50, DayQuestGame.Sushi));
+            Assert.False(Visible("Mark") || Visible("Border"));
         }
 
         [Fact]
