@@ -1,4 +1,5 @@
-// Stand-in for the AppsFlyer attribution plugin (legacy global API): the setup calls are kept in memory.
+// Stand-in for the AppsFlyer attribution plugin (legacy global API): init's callback object is kept in memory;
+// the key and app id are dropped.
 using UnityEngine;
 
 public class AppsFlyer : MonoBehaviour

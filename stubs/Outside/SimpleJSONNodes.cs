@@ -119,13 +119,17 @@ namespace SimpleJSON
 	{
 		private List<JSONNode> m_List = new List<JSONNode>();
 
-		// Reading past the end gives a node that counts as null; writing there appends.
+		// Reading past the end gives a node that counts as null.
 		public override JSONNode this[int aIndex] {
 			get {
 				if (aIndex < 0 || aIndex >= m_List.Count)
 					return new JSONLazyCreator(this);
 				return m_List[aIndex];
 			}
+		}
+
+		public override int Count {
+			get { return m_List.Count; }
 		}
 
 		// An array has no keys: reading gives a null node.

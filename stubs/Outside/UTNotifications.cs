@@ -1,5 +1,5 @@
 // Stand-in for the UTNotifications plugin, the phone's local notification service:
-// keeps what is scheduled (until cancelled) and the badge number in memory; nothing is shown.
+// keeps what is scheduled (until cancelled) in memory; nothing is shown.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -19,7 +19,7 @@ namespace UTNotifications
             }
         }
 
-        // Drops the service's state: nothing scheduled, no badge, not initialized.
+        // Drops the service's state: nothing scheduled.
         public static void Reset()
         {
             instance = null;
