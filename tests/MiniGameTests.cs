@@ -153,7 +153,7 @@ namespace Tests
             card.AddComponent<SpriteRenderer>();
             card.AddComponent<Card>();
             Transform spot = new GameObject("Spot").transform;
-            Transform[] spots = { spot, spot, spot, spot, spot };
+            Transform[] spots = { spot, spot, spot, spot };
             Fill(controller, "config", Fill(new Config(), "cardSpeed", 2f, "girlsCoins", 100, "maximumBid", 20), "card", card, "girl", girl,
                 "coins", Add<Coins>(Child("Coins", table), "controller", controller), "deckTransform", spot, "girlCardPositions", spots, "youCardPositions", spots,
                 "youScoreIndicator", youScore = Part<Text>("YouScore"), "girlScoreIndicator", girlScore = Part<Text>("GirlScore"),
@@ -170,6 +170,7 @@ namespace Tests
         [InlineData(8, 0, "16", "24", "Win", 70)]   // she draws on the tie below 17 and busts
         [InlineData(9, 0, "18", "18", "Draw", 50)]  // a tie from 17 up is a draw
         [InlineData(11, 1, "13", "14", "Lose", 30)] // aces count 1 past 21
+        [InlineData(2, 2, "8", "8", "Draw", 50)]    // the last slots end hitting and her tie draws
         public void Blackjack_RoundIsBetDealtHitStoodAndSettled(int points, int hits, string you, string girl, string window, int gold)
         {
             Purchaser.SavedGold = 50;
@@ -178,11 +179,15 @@ namespace Tests
             Tap("Table", "PressMaxBet");
             Tap("Table", "PressDeal");
             Run(3.5f);
+            Button hit = GameObject.Find("Hit").GetComponent<Button>(), stand = GameObject.Find("Stand").GetComponent<Button>();
             for (int i = 0; i < hits; i++)
             {
                 Tap("Table", "PressHit");
+                Assert.False(stand.interactable);
                 Run(1.2f);
+                Assert.True(stand.interactable);
             }
+            Assert.Equal(hits < 2, hit.interactable);
             Tap("Table", "PressStand");
             Run(3f);
             Assert.Equal(you, youScore.text);
@@ -213,6 +218,9 @@ namespace Tests
             Table(5);
             Assert.Equal("110", girlCoins.text);
             Assert.Equal(1, girlLook.GetInteger("State"));
+            Input.PressKey(KeyCode.D);
+            Run(0.02f);
+            Assert.Equal("100", girlCoins.text);
         }
 
         private static void Click(Component target)
@@ -257,8 +265,9 @@ namespace Tests
             Assert.Equal("0", penalties.text);
             Run(1.1f);
             Assert.Equal("----", Shown(dishes));
-            foreach (Dish each in dishes)
-                Click(each);
+            // A matched dish takes no click, so the next one starts a pair.
+            foreach (int i in new[] { 0, 1, 0, 2, 3 })
+                Click(dishes[i]);
             Shows("WinWindow");
             Assert.Equal("5", won.text);
             Assert.Equal(5, Purchaser.SavedGold);
@@ -329,6 +338,16 @@ namespace Tests
             Tap("Cell0", "OnMouseDown");
             Run(3.5f);
             Assert.Equal("X... XXXO .... OOOO", Board());
+            Shows("Lost");
+        }
+
+        [Fact]
+        public void TicTacToe_GirlsBlockThatCompletesHerOwnLine_Wins()
+        {
+            Field("...O XX.. ...O ...O");
+            Tap("Cell6", "OnMouseDown");
+            Run(3.5f);
+            Assert.Equal("...O XXXO ...O ...O", Board());
             Shows("Lost");
         }
 

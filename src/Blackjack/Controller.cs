@@ -173,12 +173,14 @@ namespace Blackjack
 
 
             // Hit is re-enabled only after the player has actually hit, and only while slots
-            // remain. Hitting raises youStep up to 3, and the slot array must hold that index.
-            if (youStep > 1 && YouScore <= 21 && youStep < 4)//разрешаем брать карту если сумма меньше 21 и открыты края карт
+            // remain, so the next hit's youStep still indexes the slot array.
+            if (youStep > 1 && YouScore <= 21 && youStep < youCardPositions.Length - 1)//разрешаем брать карту если сумма меньше 21 и открыты края карт
             {
                 buttonHit.interactable = true;
             }
 
+            // Stand waits for the hit card's score; a bust disables it again in Lose.
+            buttonStand.interactable = true;
             // The player busts and the round ends immediately.
             if (YouScore > 21) Lose();
         }
@@ -198,9 +200,9 @@ namespace Blackjack
 
             if (yourStepComplete)//ход соперника если ты уже закончил ход
             {
-                // She keeps drawing while she trails the player and has card slots left. girlStep
-                // is capped at 3 for the same reason as the player's slots.
-                if (girlStep < 4 && GirlScore < YouScore && GirlScore < 21) GirlStep();
+                // She keeps drawing while she trails the player and has card slots left, as the
+                // player's slots are capped.
+                if (girlStep < girlCardPositions.Length - 1 && GirlScore < YouScore && GirlScore < 21) GirlStep();
                 else
                 {
                     if (GirlScore > 21) Win();
@@ -215,7 +217,7 @@ namespace Blackjack
                         if (GirlScore == YouScore)
                         {
                             // On a tie below 17 she draws once more instead of accepting the draw.
-                            if (GirlScore < 17 && girlStep < 4) GirlStep();
+                            if (GirlScore < 17 && girlStep < girlCardPositions.Length - 1) GirlStep();
                             else Draw();
                         }
                     }
@@ -393,10 +395,8 @@ namespace Blackjack
                 bool flag = false;
                 while (!flag)
                 {
-                    // Random.value can return 1, which would give index 13 and lie outside the
-                    // array.
-                    int value = (int)(UnityEngine.Random.value * 13);
-                    int suit = (int)(UnityEngine.Random.value * 4);
+                    int value = UnityEngine.Random.Range(0, 13);
+                    int suit = UnityEngine.Random.Range(0, 4);
 
                     if (!coloda[value, suit])
                     {
@@ -456,12 +456,13 @@ namespace Blackjack
             buttonStand.gameObject.SetActive(false);
         }
         /// <summary>
-        /// Hit is disabled until AddScoreYou re-enables it, so quick taps cannot deal two cards at
-        /// once.
+        /// Hit and Stand are disabled until AddScoreYou re-enables them, so quick taps cannot deal
+        /// two cards at once or stand on a score still pending.
         /// </summary>
         public void PressHit()
         {
             buttonHit.interactable = false;
+            buttonStand.interactable = false;
             youStep++;
             CardPropetries _cardPropetries = cardPropetries;
             StartCoroutine(AddScoreYou(_cardPropetries.Points,1));

@@ -90,6 +90,7 @@ namespace Blackjack
                 int girlState = PlayerPrefs.GetInt(keyNameTrystGirlState);
                 if (girlState > 0)
                 {
+                    State = girlState;
                     thisAnimator.SetInteger("State", girlState);
                 }
                 controller.GirlCoins = PlayerPrefs.GetInt(keyNameTrystGirlCoins);

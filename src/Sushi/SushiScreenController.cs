@@ -47,7 +47,8 @@ namespace Sushi
                 if (Physics.Raycast(ray, out hit))
                 {
                     Dish dish = hit.collider.GetComponent<Dish>();
-                    if (dish == null)
+                    // A dish already open, other than the pending one, is matched and takes no click.
+                    if (dish == null || dish.IsOpened && dish != lastOpenedDish)
                     {
                         return;
                     }

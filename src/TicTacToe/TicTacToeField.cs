@@ -127,13 +127,13 @@ namespace TicTacToe
         {
             isAiStep = true;
 
-            // Each check below runs only while no target has been found, so the first match wins.
-            // Rows come first, then columns, then the down diagonal, then the up diagonal, and
-            // blocking and winning get the same priority.
+            // The first match picks the target: rows come first, then columns, then the down
+            // diagonal, then the up diagonal, and blocking and winning get the same priority. The
+            // checks go on until a win, so a block that also completes three Tac wins.
             randomPlace = true;
             for (int i = 0; i < 4; i++)
             {
-                if (randomPlace)
+                if (!IsGameOver)
                 {
                     CheckLine(i);
                 }
@@ -141,16 +141,16 @@ namespace TicTacToe
 
             for (int i = 0; i < 4; i++)
             {
-                if (randomPlace)
+                if (!IsGameOver)
                 {
                     CheckColumn(i);
                 }
             }
-            if (randomPlace)
+            if (!IsGameOver)
             {
                 CheckDownDiagonal();
             }
-            if (randomPlace)
+            if (!IsGameOver)
             {
                 CheckUpDiagonal();
             }
@@ -264,7 +264,7 @@ namespace TicTacToe
 
             // Three Tic and one free cell: the AI blocks there. A Tac-3 match below in the same
             // row overwrites this choice.
-            if (ticNumber == 3 && freePlaceLine != -1 && isAiStep)
+            if (ticNumber == 3 && freePlaceLine != -1 && isAiStep && randomPlace)
             {
                 x = freePlaceLine;
                 y = line;
@@ -273,7 +273,7 @@ namespace TicTacToe
 
             // Three Tac: the AI takes the last cell and the loss is decided now, before the Tac is
             // placed. The line animation and the lose screen are then delayed.
-            if (tacNumber == 3 && freePlaceLine != -1 && isAiStep)
+            if (tacNumber == 3 && freePlaceLine != -1 && isAiStep && (randomPlace || x == freePlaceLine && y == line))
             {
                 x = freePlaceLine;
                 y = line;
@@ -288,7 +288,7 @@ namespace TicTacToe
 
             // Four Tic is checked on every call, so the player's win registers on the player's own
             // Step.
-            if (ticNumber == 4)
+            if (ticNumber == 4 && !IsGameOver)
             {
                 winPos = ToeFields[line].PlaceLine[0].transform.position.y;
                 Invoke("WinHorizontal", 1.3f);
@@ -325,14 +325,14 @@ namespace TicTacToe
                 index++;
             }
 
-            if (ticNumber == 3 && freePlaceColumn != -1 && isAiStep)
+            if (ticNumber == 3 && freePlaceColumn != -1 && isAiStep && randomPlace)
             {
                 x = column;
                 y = freePlaceColumn;
                 randomPlace = false;
             }
 
-            if (tacNumber == 3 && freePlaceColumn != -1 && isAiStep)
+            if (tacNumber == 3 && freePlaceColumn != -1 && isAiStep && (randomPlace || x == column && y == freePlaceColumn))
             {
                 x = column;
                 y = freePlaceColumn;
@@ -345,7 +345,7 @@ namespace TicTacToe
                 Invoke("ShowLoseUI", 2f);
             }
 
-            if (ticNumber == 4)
+            if (ticNumber == 4 && !IsGameOver)
             {
                 winPos = ToeFields[0].PlaceLine[column].transform.position.x;
                 Invoke("WinVertical", 1.3f);
@@ -385,14 +385,14 @@ namespace TicTacToe
                 index++;
             }
 
-            if (ticNumber == 3 && freePlaceLine != -1 && isAiStep)
+            if (ticNumber == 3 && freePlaceLine != -1 && isAiStep && randomPlace)
             {
                 x = freePlaceLine;
                 y = freePlaceLine;
                 randomPlace = false;
             }
 
-            if (tacNumber == 3 && freePlaceLine != -1 && isAiStep)
+            if (tacNumber == 3 && freePlaceLine != -1 && isAiStep && (randomPlace || x == freePlaceLine && y == freePlaceLine))
             {
                 x = freePlaceLine;
                 y = freePlaceLine;
@@ -404,7 +404,7 @@ namespace TicTacToe
                 Invoke("ShowLoseUI", 2f);
             }
 
-            if (ticNumber == 4)
+            if (ticNumber == 4 && !IsGameOver)
             {
                 Invoke("WinDiagonalDown", 1.3f);
 
@@ -443,14 +443,14 @@ namespace TicTacToe
                 index++;
             }
 
-            if (ticNumber == 3 && freePlaceLine != -1 && isAiStep)
+            if (ticNumber == 3 && freePlaceLine != -1 && isAiStep && randomPlace)
             {
                 x = 3 - freePlaceLine;
                 y = freePlaceLine;
                 randomPlace = false;
             }
 
-            if (tacNumber == 3 && freePlaceLine != -1 && isAiStep)
+            if (tacNumber == 3 && freePlaceLine != -1 && isAiStep && (randomPlace || x == 3 - freePlaceLine && y == freePlaceLine))
             {
                 x = 3 - freePlaceLine;
                 y = freePlaceLine;
@@ -462,7 +462,7 @@ namespace TicTacToe
                 Invoke("ShowLoseUI", 2f);
             }
 
-            if (ticNumber == 4)
+            if (ticNumber == 4 && !IsGameOver)
             {
                 Invoke("WinDiagonalUp", 1.3f);
 
