@@ -27,7 +27,11 @@ namespace Core
 		void Awake ()
 		{
 			gameController = FindObjectOfType<GameController>();
-			if(gameController == null) SceneManager.LoadScene("1_Start");
+			if(gameController == null)
+			{
+				SceneManager.LoadScene("1_Start");
+				return;
+			}
 
 			// Seeding girlMoodPrev here makes the first popup show a change rather than the whole
 			// mood.
@@ -41,12 +45,12 @@ namespace Core
 
 		void OnEnable ()
 		{
-			UpdateMoodGUI ();
+			if (gameController != null) UpdateMoodGUI ();
 		}
 
 		void OnDestroy ()
 		{
-			gameController.OnChangeMood -= OnChangeMood;
+			if (gameController != null) gameController.OnChangeMood -= OnChangeMood;
 		}
 
 		void Update ()
