@@ -539,10 +539,9 @@ namespace Core
 
                     NewPhrase();
                 }
-                // readingLine starts at 1, so index readingLine - 1 stays within tutorialSteps;
-                // the mood bonus is added on every accepted press, even if the step did not
-                // change.
-                gameController.GirlMood += tutorialSteps[readingLine - 1].AddMood;
+                // tutorialSteps is indexed by step, as in SetArrow; the mood bonus is added on
+                // every accepted press, even if the step did not change.
+                gameController.GirlMood += tutorialSteps[readingLine].AddMood;
             }
         }
 
