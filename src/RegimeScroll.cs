@@ -260,8 +260,8 @@ public class RegimeScroll : MonoBehaviour
             _numberInScroll++;
         }
         // Maps a row to the scrollbar from the top: row 2 gives 1, row countRooms-2 gives 0. With
-        // exactly 4 rooms the divisor is zero.
-        float _value = Mathf.Clamp(1 - (_numberInScroll - 2) / (countRooms - 4.0f), 0, 1);
+        // 4 rooms or fewer the divisor is kept at 1.
+        float _value = Mathf.Clamp(1 - (_numberInScroll - 2) / (float)Mathf.Max(1, countRooms - 4), 0, 1);
         scrollbar.value = _value;
 
     }
@@ -275,8 +275,8 @@ public class RegimeScroll : MonoBehaviour
         {
             _hour = "0";
         }
-        // Minutes scale by 59, not 60, so .5 gives "30" but .99 gives "58".
-        string _minutes = ((_time - Mathf.FloorToInt(_time)) * 59).ToString("f0");
+        // The fraction of the hour in minutes, e.g. .75 gives "45".
+        string _minutes = ((_time - Mathf.FloorToInt(_time)) * 60).ToString("f0");
         if (_minutes.Length == 1)
         {
             _minutes = "0" + _minutes;
