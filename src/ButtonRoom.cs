@@ -43,6 +43,7 @@ public class ButtonRoom : MonoBehaviour
         if (gameController.IsRoomLocked(roomName))
         {
             purchaser = FindObjectOfType<Purchaser>();
+            purchaser.OnPurchase -= OnPurchase;
             purchaser.OnPurchase += OnPurchase;
             bool lockRoom = gameController.IsRoomLocked(roomName);
             // A stored unlock key for this girl hides the keyhole even when the controller still
@@ -191,6 +192,7 @@ public class ButtonRoom : MonoBehaviour
         {
             keyhole.SetActive(false);
             SetSprite();
+            SetPrice();
         }
     }
     /// <summary>

@@ -32,6 +32,7 @@ public class ButtonRoomTutorial : MonoBehaviour
         if (gameController.IsRoomLocked(roomName))
         {
             purchaser = FindObjectOfType<Purchaser>();
+            purchaser.OnPurchase -= OnPurchase;
             purchaser.OnPurchase += OnPurchase;
             bool lockRoom = gameController.IsRoomLocked(roomName);
             keyhole.SetActive(lockRoom && !PlayerPrefs.HasKey(productId + gameController.GirlName));
