@@ -30,6 +30,7 @@ public class DownloaderAllRooms : MonoBehaviour {
     public void PressStartDownloadAll() {
         i = 0;
         step = 0;
+        loadedBundle = 0;
         StopAllCoroutines();
         StartCoroutine(Download(bundleNameRooms[i]));
         loadingText.gameObject.SetActive(true);
@@ -80,9 +81,8 @@ public class DownloaderAllRooms : MonoBehaviour {
         yield return new WaitForSeconds(0.5f);
         i++;
         loadedBundle++;
-        // The fixed 36 is 12 + 12 + 5 + 5... only when array sizes match the counter; the shown
-        // defaults give 29.
-        loadingText.text = "Loading " + loadedBundle + "/36";
+        // Rooms are fetched in two passes, games in one.
+        loadingText.text = "Loading " + loadedBundle + "/" + (bundleNameRooms.Length * 2 + bundleGames.Length);
         // Pass 2 walks the games array; passes 0 and 1 walk the rooms array.
         int count = step == 2 ? bundleGames.Length : bundleNameRooms.Length;
         if (i < count) {
