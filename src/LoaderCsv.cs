@@ -17,13 +17,14 @@ public class LoaderCsv : MonoBehaviour {
     /// </summary>
     private string[,] allBoxes = new string[0, 0];
     /// <summary>
-    /// The grid is rebuilt only on WebGL, Android, iOS and Windows players and only when the file
-    /// exists; on other platforms or for a missing file the previous table stays in place.
+    /// The grid is rebuilt only on WebGL, Android, iOS and Windows players. WebGL and Android read
+    /// the table through a request, so a missing file there gives an empty table; on iOS and
+    /// Windows a missing file, and on other platforms any file, leaves the previous table in place.
     /// </summary>
     public void UpdateCsv(string textAssetName) {
         fileName = textAssetName;
-        // WEB GL (build)
-        if(Application.platform == RuntimePlatform.WebGLPlayer)
+        // WEB GL (build) or Android: streaming assets lie inside the package, so they are read by request
+        if(Application.platform == RuntimePlatform.WebGLPlayer || Application.platform == RuntimePlatform.Android)
         {
             string srcPath = Path.Combine(Application.streamingAssetsPath, textAssetName + ".csv");
             // The loop below spins on the main thread until the request completes, so this call
@@ -44,8 +45,8 @@ public class LoaderCsv : MonoBehaviour {
             }
         }
 
-        // IOS or Android
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
+        // IOS
+        if (Application.platform == RuntimePlatform.IPhonePlayer) {
             file = Path.Combine(Application.streamingAssetsPath, textAssetName + ".csv");
             if (File.Exists(file)) {
                 WriteAllBoxes();

@@ -24,7 +24,9 @@ namespace Tests
             Caching.ClearCache();
             StreamingAssets = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(StreamingAssets);
-            Application.streamingAssetsPath = StreamingAssets;
+            // On the phone the streaming assets are an address inside the package, read by request.
+            Application.streamingAssetsPath = "file://" + StreamingAssets;
+            Application.persistentDataPath = Directory.CreateDirectory(Path.Combine(StreamingAssets, "Data")).FullName;
         }
 
         public void Dispose()
