@@ -87,6 +87,7 @@ public class GeoInfo : GeoProps
             //Call downloaded info failed event
             if (OnGeoFailed != null) OnGeoFailed();
         }
+        www.Dispose();
     }
 
     /// <summary>

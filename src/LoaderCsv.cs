@@ -36,6 +36,7 @@ public class LoaderCsv : MonoBehaviour {
             string dstPath = Application.persistentDataPath + "/" + textAssetName;
             // Write
             File.WriteAllBytes(dstPath, www.bytes);
+            www.Dispose();
             // Set filename
             file = dstPath;
             // Parse

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public sealed class WWW : CustomYieldInstruction
+    public sealed class WWW : CustomYieldInstruction, IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
 
@@ -86,6 +86,13 @@ namespace UnityEngine
                 }
                 return bundle;
             }
+        }
+
+        // Releases the downloaded data.
+        public void Dispose()
+        {
+            lock (sync)
+                data = null;
         }
 
         private async Task Fetch(string address, string cacheKey)
