@@ -167,15 +167,18 @@ public class EveryDayBonus : MonoBehaviour
                 // Example: with 7 entries and a stored streak of 9, everyday becomes 6, so the
                 // last entry repeats on every later day.
                 everyday = Mathf.Clamp(everyday, 0, triesCount.Length - 1);
-                // This overwrites the regular ticket count instead of adding to it, so unused
-                // tickets from the day before are lost.
-                CountRegular = triesCount[everyday];
+                // Added to the regular tickets, so bought or unused ones are kept.
+                CountRegular += triesCount[everyday];
             }
 
             // Neither the same day nor the next day means the streak is broken, so the stored day
-            // goes back to 0.
+            // goes back to 0 and that day's tickets are granted.
             if(!(canPlay || isNewDay))
-                PlayerPrefs.SetInt("EDB_Evereday", 0);
+            {
+                everyday = 0;
+                PlayerPrefs.SetInt("EDB_Evereday", everyday);
+                CountRegular += triesCount[everyday];
+            }
 
             SetCountMarker();
             wishIndicatorFood.Start();

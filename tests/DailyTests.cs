@@ -215,9 +215,9 @@ namespace Tests
 
         [Theory]
         [InlineData(10, 4, 1)]
-        [InlineData(-10, 5, 3)] // the last entry repeats
-        [InlineData(-86400 + 10, 5, 3)]
-        [InlineData(-86400 - 10, 0, 1)]
+        [InlineData(-10, 5, 4)] // the last entry repeats, added to the ticket kept
+        [InlineData(-86400 + 10, 5, 4)]
+        [InlineData(-86400 - 10, 0, 2)] // a broken streak grants the first entry
         public void StreakGrowsOnlyForAVisitTheDayBefore(int fromMidnight, int streak, int tickets)
         {
             PlayerPrefs.SetString("EDB_LastVisit", (Midnight + fromMidnight).ToString());
