@@ -154,7 +154,7 @@ public class EveryDayBonus : MonoBehaviour
 
             if (canPlay)
             {
-                everyday = PlayerPrefs.GetInt("EDB_Evereday");
+                everyday = Mathf.Clamp(PlayerPrefs.GetInt("EDB_Evereday"), 0, triesCount.Length - 1);
 
             }
 
@@ -416,6 +416,9 @@ public class EveryDayBonus : MonoBehaviour
         windowGame.SetActive(false);
         windowPrize.SetActive(false);
         ClearBaloons();
+        prizeIconsRegular.SetActive(false);
+        prizeIconsVip.SetActive(false);
+        prizeIconsPremium.SetActive(false);
         // Resetting the tries lets the next Press* call either start a new round or open the buy
         // window.
         CountTries = 0;
