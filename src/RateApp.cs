@@ -22,7 +22,10 @@ public class RateApp : MonoBehaviour
 		if(PlayerPrefs.GetInt("NumberStart") < 3 || PlayerPrefs.GetInt("Rated") == 1)
 			window.SetActive(false);
 
-		url = AndroidRatingURI.Replace("{0}", Application.identifier);
+		if(Application.platform == RuntimePlatform.IPhonePlayer)
+			url = iOSRatingURI.Replace("{0}", iOSAppID);
+		else
+			url = AndroidRatingURI.Replace("{0}", Application.identifier);
 	}
 
 	void OnApplicationFocus (bool _hasFocus)

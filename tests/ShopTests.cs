@@ -235,6 +235,12 @@ namespace Tests
 
             RateWindow("Later");
             Assert.False(Visible("LaterWindow"));
+
+            Application.platform = RuntimePlatform.IPhonePlayer;
+            Add<RateApp>(Make("Ios"), "window", new GameObject("IosWindow"), "iOSAppID", "123").gameObject.SetActive(true);
+            Run(0.1f);
+            Tap("Ios", "PressRateApp");
+            Assert.Equal("itms://itunes.apple.com/us/app/apple-store/123?mt=8", Application.OpenedUrls.Last());
         }
 
         [Fact]
