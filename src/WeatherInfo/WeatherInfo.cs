@@ -38,7 +38,6 @@ namespace WeatherInfo
 		[XmlElement("coord")]
 		public Coordinates Coordinates;
 		[XmlElement("country")]
-		[XmlText]
 		public string Country;
 		[XmlElement("sun")]
 		public Sun Sun;
