@@ -56,6 +56,7 @@ public class DownloaderAllRooms : MonoBehaviour {
         if (www != null && www.assetBundle != null) {
             www.assetBundle.Unload(false);
         }
+        if (www != null) www.Dispose();
         www = null;
         Resources.UnloadUnusedAssets();
         // The PlayerPrefs key records the bundle version already fetched, so matching entries are
