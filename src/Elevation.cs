@@ -86,6 +86,7 @@ public class Elevation : ElevationProps
             //Call downloaded info failed event
             if (OnElevationFailed != null) OnElevationFailed();
         }
+        www.Dispose();
     }
 
     /// <summary>

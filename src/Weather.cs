@@ -177,6 +177,7 @@ public class Weather : WeatherProps
 			if(_OnWeatherFailed != null)
 				_OnWeatherFailed();
 		}
+		www.Dispose();
 	}
 
 	private string GetWeatherUrl()
