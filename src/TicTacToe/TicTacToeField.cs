@@ -288,13 +288,13 @@ namespace TicTacToe
 
             // Four Tic is checked on every call, so the player's win registers on the player's own
             // Step.
-            if (ticNumber == 4 && !IsGameOver)
+            if (ticNumber == 4)
             {
                 winPos = ToeFields[line].PlaceLine[0].transform.position.y;
                 Invoke("WinHorizontal", 1.3f);
 
+                if (!IsGameOver) Invoke("ShowWinUI", 2f);
                 IsGameOver = true;
-                Invoke("ShowWinUI", 2f);
             }
         }
 
@@ -345,13 +345,13 @@ namespace TicTacToe
                 Invoke("ShowLoseUI", 2f);
             }
 
-            if (ticNumber == 4 && !IsGameOver)
+            if (ticNumber == 4)
             {
                 winPos = ToeFields[0].PlaceLine[column].transform.position.x;
                 Invoke("WinVertical", 1.3f);
 
+                if (!IsGameOver) Invoke("ShowWinUI", 2f);
                 IsGameOver = true;
-                Invoke("ShowWinUI", 2f);
             }
         }
 
@@ -404,12 +404,12 @@ namespace TicTacToe
                 Invoke("ShowLoseUI", 2f);
             }
 
-            if (ticNumber == 4 && !IsGameOver)
+            if (ticNumber == 4)
             {
                 Invoke("WinDiagonalDown", 1.3f);
 
+                if (!IsGameOver) Invoke("ShowWinUI", 2f);
                 IsGameOver = true;
-                Invoke("ShowWinUI", 2f);
             }
         }
 
@@ -462,12 +462,12 @@ namespace TicTacToe
                 Invoke("ShowLoseUI", 2f);
             }
 
-            if (ticNumber == 4 && !IsGameOver)
+            if (ticNumber == 4)
             {
                 Invoke("WinDiagonalUp", 1.3f);
 
+                if (!IsGameOver) Invoke("ShowWinUI", 2f);
                 IsGameOver = true;
-                Invoke("ShowWinUI", 2f);
             }
         }
         /// <summary>
