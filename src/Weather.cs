@@ -1,6 +1,4 @@
 using System;
-using System.Threading;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Collections;
@@ -8,7 +6,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using WeatherInfo;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Fetches weather asynchronously through a coroutine on the supplied MonoBehaviour, so that
@@ -25,15 +22,6 @@ public class Weather : WeatherProps
 	private string units;
 	private string weatherUrl = "http://api.openweathermap.org/data/2.5/weather?lat=##LAT##&lon=##LNG##&mode=xml&lang=##LANGUAGE##&units=##UNITS##&appid=##APIKEY##";
 
-	/// <summary>
-	/// The events are static, so every subscriber hears the result of a fetch from any Weather
-	/// instance.
-	/// </summary>
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private static WeatherAvailable _OnWeatherAvailable;
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private static WeatherFailed _OnWeatherFailed;
-
 	public Weather(bool debugging, MonoBehaviour monoBehaviour, string apiKey, string language, string units)
 	{
 		this.Debugging = debugging;
@@ -43,77 +31,15 @@ public class Weather : WeatherProps
 		this.Units = units;
 	}
 
+	/// <summary>
+	/// The events are static, so every subscriber hears the result of a fetch from any Weather
+	/// instance.
+	/// </summary>
 	public delegate void WeatherAvailable();
-	public static event WeatherAvailable OnWeatherAvailable
-	{
-		add
-		{
-			// Copy the event delegate before checking/calling
-			WeatherAvailable eventHandler = Volatile.Read(ref _OnWeatherAvailable);
-
-			WeatherAvailable newEventHandler;
-			WeatherAvailable sameEventHandler;
-			// Compare-exchange retry: if another thread swapped the delegate since it was read,
-			// loop with the fresh value so no concurrent add or remove is lost.
-			do
-			{
-				sameEventHandler = eventHandler;
-				newEventHandler = (WeatherAvailable)Delegate.Combine(sameEventHandler, value);
-
-				eventHandler = Interlocked.CompareExchange<WeatherAvailable>(ref _OnWeatherAvailable, newEventHandler, sameEventHandler);
-			} while (eventHandler != sameEventHandler);
-		}
-		remove
-		{
-			// Copy the event delegate before checking/calling
-			WeatherAvailable eventHandler = Volatile.Read(ref _OnWeatherAvailable);
-
-			WeatherAvailable newEventHandler;
-			WeatherAvailable sameEventHandler;
-			do
-			{
-				sameEventHandler = eventHandler;
-				newEventHandler = (WeatherAvailable)Delegate.Remove(sameEventHandler, value);
-
-				eventHandler = Interlocked.CompareExchange<WeatherAvailable>(ref _OnWeatherAvailable, newEventHandler, sameEventHandler);
-			} while (eventHandler != sameEventHandler);
-		}
-	}
+	public static event WeatherAvailable OnWeatherAvailable;
 
 	public delegate void WeatherFailed();
-	public static event WeatherFailed OnWeatherFailed
-	{
-		add
-		{
-			// Copy the event delegate before checking/calling
-			WeatherFailed eventHandler = Volatile.Read(ref _OnWeatherFailed);
-
-			WeatherFailed newEventHandler;
-			WeatherFailed sameEventHandler;
-			do
-			{
-				sameEventHandler = eventHandler;
-				newEventHandler = (WeatherFailed)Delegate.Combine(sameEventHandler, value);
-
-				eventHandler = Interlocked.CompareExchange<WeatherFailed>(ref _OnWeatherFailed, newEventHandler, sameEventHandler);
-			} while (eventHandler != sameEventHandler);
-		}
-		remove
-		{
-			// Copy the event delegate before checking/calling
-			WeatherFailed eventHandler = Volatile.Read(ref _OnWeatherFailed);
-
-			WeatherFailed newEventHandler;
-			WeatherFailed sameEventHandler;
-			do
-			{
-				sameEventHandler = eventHandler;
-				newEventHandler = (WeatherFailed)Delegate.Remove(sameEventHandler, value);
-
-				eventHandler = Interlocked.CompareExchange<WeatherFailed>(ref _OnWeatherFailed, newEventHandler, sameEventHandler);
-			} while (eventHandler != sameEventHandler);
-		}
-	}
+	public static event WeatherFailed OnWeatherFailed;
 
 	/// <summary>
 	/// Available is false and Info null from here until the coroutine finishes. Calling again
@@ -162,8 +88,8 @@ public class Weather : WeatherProps
 				Debug.Log("#LWI# The Weather Info is now available");
 			
 			// Execute the OnWeatherAvailable event
-			if(_OnWeatherAvailable != null)
-				_OnWeatherAvailable();
+			if(OnWeatherAvailable != null)
+				OnWeatherAvailable();
 		}
 		else
 		{
@@ -174,8 +100,8 @@ public class Weather : WeatherProps
 			}
 
 			// Execute the OnWeatherFailed event
-			if(_OnWeatherFailed != null)
-				_OnWeatherFailed();
+			if(OnWeatherFailed != null)
+				OnWeatherFailed();
 		}
 		www.Dispose();
 	}
