@@ -32,8 +32,8 @@ public class MiniGameButton : MonoBehaviour
 		{
 			int _timePlay = (int)(Time.time - PlayerPrefs.GetInt ("LastMiniGameTimeStart"));
 			Debug.LogWarning ("MiniGame " + PlayerPrefs.GetString ("LastMiniGame") + " - " + _timePlay + " sec. Score: " + ControllerSaveLove.GetLove ());
-			GameAnalytics.NewDesignEvent ("MiniGame Time " + PlayerPrefs.GetString ("LastMiniGame"), (float)_timePlay);
-			GameAnalytics.NewDesignEvent ("MiniGame Score " + PlayerPrefs.GetString ("LastMiniGame"), (float)ControllerSaveLove.GetLove ());
+			GameAnalytics.NewDesignEvent ("MiniGame Time " + PlayerPrefs.GetString ("LastMiniGame"), _timePlay);
+			GameAnalytics.NewDesignEvent ("MiniGame Score " + PlayerPrefs.GetString ("LastMiniGame"), ControllerSaveLove.GetLove ());
 		}
 	}
 

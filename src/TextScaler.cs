@@ -9,7 +9,7 @@ public class TextScaler : MonoBehaviour {
 	void Start () {
 
         // Height/width ratio; 1.33 (4:3) is the baseline where widths stay 1000.
-        float currentAspect = (float) Screen.height / (float)Screen.width;
+        float currentAspect = (float) Screen.height / Screen.width;
 
         // Each 0.1 of extra aspect takes 58 units off, e.g. a 16:9 portrait ratio of 1.78 gives
         // about 261, so widths shrink to about 739.
@@ -24,7 +24,7 @@ public class TextScaler : MonoBehaviour {
         foreach (var itemScaleTextRectTransforms in scaleTextRectTransforms)
         {
             // Text boxes stay 30 units narrower than their frames.
-            float sizeDelta = 1000 - aspectDelta - 30; ;
+            float sizeDelta = 1000 - aspectDelta - 30;
             itemScaleTextRectTransforms.sizeDelta = new Vector2(sizeDelta, itemScaleTextRectTransforms.sizeDelta.y);
         }
 

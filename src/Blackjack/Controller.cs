@@ -235,7 +235,7 @@ namespace Blackjack
             YouCoins = YouCoins;
 
             int girlState = PlayerPrefs.GetInt("TrystGirlState");
-            int exitTime = gameController.ConvertPlayerPrefs("TrystExitTime"); ;
+            int exitTime = gameController.ConvertPlayerPrefs("TrystExitTime");
             // Time is counted in seconds since 2018-01-01 UTC, the same base that Girl.Save
             // writes.
             int currentTime = (int)(System.DateTime.UtcNow - new System.DateTime(2018, 1, 1)).TotalSeconds;
@@ -392,8 +392,8 @@ namespace Blackjack
                 int points = 0;
 
                 //тянем карту из колоды
-                bool flag = false;
-                while (!flag)
+                bool cardFound = false;
+                while (!cardFound)
                 {
                     int value = UnityEngine.Random.Range(0, 13);
                     int suit = UnityEngine.Random.Range(0, 4);
@@ -403,7 +403,7 @@ namespace Blackjack
                         sprite = CardSprites[value].Sprites[suit];
                         points = CardSprites[value].Points;
                         coloda[value,suit] = true;
-                        flag = true;
+                        cardFound = true;
                     }
                 }
                 cardPropetries.Sprite = sprite;

@@ -207,10 +207,10 @@ namespace SimpleJSON
 			// Layout is a tag byte, the entry count, then each key followed by its child's own
 			// serialization. A reader must consume them in this order.
 			aWriter.Write((byte)JSONBinaryTag.Class);
-			aWriter.Write((int)m_Dict.Count);
+			aWriter.Write(m_Dict.Count);
 			foreach (string K in m_Dict.Keys)
 			{
-				aWriter.Write((string)K);
+				aWriter.Write(K);
 				m_Dict[K].Serialize(aWriter);
 			}
 		}
