@@ -24,8 +24,8 @@ public class ButtonGoodsTimer : MonoBehaviour
 
         // The key combines the character name, "Goods" and the timer id, so each character has a
         // separate daily lock. A missing key reads as 0, which no date produces.
-        int id = PlayerPrefs.GetInt(girl + "Goods" + this.id.ToString());
-        if (id == currentData)
+        int savedData = PlayerPrefs.GetInt(girl + "Goods" + id.ToString());
+        if (savedData == currentData)
         {
             Off();
         }
@@ -41,7 +41,7 @@ public class ButtonGoodsTimer : MonoBehaviour
         GameController gameController = FindObjectOfType<GameController>();
         string girl = gameController.GirlName;
 
-        PlayerPrefs.SetInt(girl + "Goods" + this.id.ToString(), currentData);
+        PlayerPrefs.SetInt(girl + "Goods" + id.ToString(), currentData);
 
         Off();
     }

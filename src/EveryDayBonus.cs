@@ -490,9 +490,9 @@ public class EveryDayBonus : MonoBehaviour
         get
         {
             
-            EdbPropetries[] tmp = getPrizes;
+            EdbPropetries[] prizes = getPrizes;
             int sumWeight = 0;
-            foreach (var edb in tmp)
+            foreach (var edb in prizes)
             {
                 sumWeight += edb.Weight;
             }
@@ -500,9 +500,9 @@ public class EveryDayBonus : MonoBehaviour
             int randomprize = 0;
             //Находим выигранный приз
             int curSumWeight = 0;
-            for (int i = 0; i < tmp.Length; i++)
+            for (int i = 0; i < prizes.Length; i++)
             {
-                curSumWeight += tmp[i].Weight;
+                curSumWeight += prizes[i].Weight;
                 // A strict greater-than makes an entry with weight 0 unreachable.
                 if (curSumWeight > weight)
                 {
@@ -518,30 +518,30 @@ public class EveryDayBonus : MonoBehaviour
     private EdbPropetries[] getPrizes
     {
         get {
-            EdbPropetries[] tmp = prizesRegular;
+            EdbPropetries[] prizes = prizesRegular;
             if (gachaType == 1)
             {
-                tmp = prizesVip;
+                prizes = prizesVip;
             }
             if (gachaType == 2)
             {
-                tmp = prizesPremium;
+                prizes = prizesPremium;
             }
-            return tmp; 
+            return prizes; 
         }
     }
 
     private void WindowPrizeShow()
     {
-        EdbPropetries[] tmp = getPrizes;
+        EdbPropetries[] prizes = getPrizes;
         windowPrize.SetActive(true);
-        textPrizeTitle.text = interfaceLocalization.GetWords(tmp[currentPrize].TitleId);
-        textPrizeDescription.text = interfaceLocalization.GetWords(tmp[currentPrize].DescriptionId);
+        textPrizeTitle.text = interfaceLocalization.GetWords(prizes[currentPrize].TitleId);
+        textPrizeDescription.text = interfaceLocalization.GetWords(prizes[currentPrize].DescriptionId);
         
-        for (int i = 0; i < tmp.Length; i++)
+        for (int i = 0; i < prizes.Length; i++)
         {
-            if(tmp[i].Icon == null){ Debug.LogError("FAILED ICON: " + tmp[i].Name);}
-            tmp[i].Icon.SetActive(currentPrize == i);
+            if(prizes[i].Icon == null){ Debug.LogError("FAILED ICON: " + prizes[i].Name);}
+            prizes[i].Icon.SetActive(currentPrize == i);
         }
         
         AddBonus();
@@ -553,55 +553,55 @@ public class EveryDayBonus : MonoBehaviour
     /// </summary>
     private void AddBonus() // Накинуть приз игроку
     {
-        EdbPropetries[] tmp = getPrizes;
-        if (tmp[currentPrize].EveryDayBonusType == EveryDayBonusType.Coin)
+        EdbPropetries[] prizes = getPrizes;
+        if (prizes[currentPrize].EveryDayBonusType == EveryDayBonusType.Coin)
         {
-            Debug.LogWarning("Prize coins: " + tmp[currentPrize].Count);
-            purchaser.Gold += tmp[currentPrize].Count;
+            Debug.LogWarning("Prize coins: " + prizes[currentPrize].Count);
+            purchaser.Gold += prizes[currentPrize].Count;
         }
-        if (tmp[currentPrize].EveryDayBonusType == EveryDayBonusType.MoodMiniGame)
+        if (prizes[currentPrize].EveryDayBonusType == EveryDayBonusType.MoodMiniGame)
         {
-            MoodMiniGameFactor += tmp[currentPrize].Count;
+            MoodMiniGameFactor += prizes[currentPrize].Count;
         }
-        if (tmp[currentPrize].EveryDayBonusType == EveryDayBonusType.Mood)
+        if (prizes[currentPrize].EveryDayBonusType == EveryDayBonusType.Mood)
         {
-            gameController.GirlMood += tmp[currentPrize].Count;
-            Debug.LogWarning("Prize mood: " + tmp[currentPrize].Count);
+            gameController.GirlMood += prizes[currentPrize].Count;
+            Debug.LogWarning("Prize mood: " + prizes[currentPrize].Count);
         }
-        if (tmp[currentPrize].EveryDayBonusType == EveryDayBonusType.Discount)
+        if (prizes[currentPrize].EveryDayBonusType == EveryDayBonusType.Discount)
         {
-            purchaser.Discount += tmp[currentPrize].Count;
-            Debug.LogWarning("Prize discount: " + tmp[currentPrize].Count);
+            purchaser.Discount += prizes[currentPrize].Count;
+            Debug.LogWarning("Prize discount: " + prizes[currentPrize].Count);
         }
-        if (tmp[currentPrize].EveryDayBonusType == EveryDayBonusType.TicketGachaRegular)
+        if (prizes[currentPrize].EveryDayBonusType == EveryDayBonusType.TicketGachaRegular)
         {
             // This goes through the property setter, so the counter text, the marker and
             // PlayerPrefs all update too.
-            CountRegular += tmp[currentPrize].Count;
+            CountRegular += prizes[currentPrize].Count;
         }
-        if (tmp[currentPrize].EveryDayBonusType == EveryDayBonusType.TicketGachaVip)
+        if (prizes[currentPrize].EveryDayBonusType == EveryDayBonusType.TicketGachaVip)
         {
-            CountVip += tmp[currentPrize].Count;
+            CountVip += prizes[currentPrize].Count;
         }
-        if (tmp[currentPrize].EveryDayBonusType == EveryDayBonusType.TicketGachaPremium)
+        if (prizes[currentPrize].EveryDayBonusType == EveryDayBonusType.TicketGachaPremium)
         {
-            CountPremium += tmp[currentPrize].Count;
+            CountPremium += prizes[currentPrize].Count;
         }
-        if (tmp[currentPrize].EveryDayBonusType == EveryDayBonusType.Diamond)
+        if (prizes[currentPrize].EveryDayBonusType == EveryDayBonusType.Diamond)
         {
-            purchaser.Diamond += tmp[currentPrize].Count;
+            purchaser.Diamond += prizes[currentPrize].Count;
         }
-        if (tmp[currentPrize].EveryDayBonusType == EveryDayBonusType.Food)
+        if (prizes[currentPrize].EveryDayBonusType == EveryDayBonusType.Food)
         {
-            wishIndicatorFood.AddValue(tmp[currentPrize].Count);
+            wishIndicatorFood.AddValue(prizes[currentPrize].Count);
         }
-        if (tmp[currentPrize].EveryDayBonusType == EveryDayBonusType.Cosmetic)
+        if (prizes[currentPrize].EveryDayBonusType == EveryDayBonusType.Cosmetic)
         {
-            wishIndicatorCosmetic.AddValue(tmp[currentPrize].Count);
+            wishIndicatorCosmetic.AddValue(prizes[currentPrize].Count);
         }
-        if (tmp[currentPrize].EveryDayBonusType == EveryDayBonusType.Shampoo)
+        if (prizes[currentPrize].EveryDayBonusType == EveryDayBonusType.Shampoo)
         {
-            wishIndicatorShampoo.AddValue(tmp[currentPrize].Count);
+            wishIndicatorShampoo.AddValue(prizes[currentPrize].Count);
         }
     }
 
@@ -613,9 +613,8 @@ public class EveryDayBonus : MonoBehaviour
     {
         get
         {
-            EdbPropetries[] tmp = getPrizes;
             currentPrize = bonusId;
-            return tmp[currentPrize].PrizePrefab;
+            return getPrizes[currentPrize].PrizePrefab;
         }
     }
 
@@ -632,8 +631,7 @@ public class EveryDayBonus : MonoBehaviour
     public Transform BasketPosition
     {
         get {
-            EdbPropetries[] tmp = getPrizes;
-            return tmp[currentPrize].BasketPosition;
+            return getPrizes[currentPrize].BasketPosition;
         }
     }
 }

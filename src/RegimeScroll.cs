@@ -65,9 +65,9 @@ public class RegimeScroll : MonoBehaviour
         int girlNumber = System.Convert.ToInt32(gameController.GirlName);
         countRooms = 0; 
         //количество комнат рассчитать, до расчета расположить кнопки времени по зонам на три места другие слева направо по очереди по зонам
-        foreach (var _item in regimeConfigurator.GirlZones(girlNumber).Zones)
+        foreach (var _zone in regimeConfigurator.GirlZones(girlNumber).Zones)
         {
-            foreach (var _item2 in _item.ZonaRooms)
+            foreach (var _room in _zone.ZonaRooms)
             {
                 countRooms++;
             }
@@ -261,8 +261,7 @@ public class RegimeScroll : MonoBehaviour
         }
         // Maps a row to the scrollbar from the top: row 2 gives 1, row countRooms-2 gives 0. With
         // 4 rooms or fewer the divisor is kept at 1.
-        float _value = Mathf.Clamp(1 - (_numberInScroll - 2) / (float)Mathf.Max(1, countRooms - 4), 0, 1);
-        scrollbar.value = _value;
+        scrollbar.value = Mathf.Clamp(1 - (_numberInScroll - 2) / (float)Mathf.Max(1, countRooms - 4), 0, 1);
 
     }
 
@@ -281,8 +280,7 @@ public class RegimeScroll : MonoBehaviour
         {
             _minutes = "0" + _minutes;
         }
-        string _result = _hour + ":" + _minutes;
-        return _result;
+        return _hour + ":" + _minutes;
     }
 
     /// <summary>

@@ -234,12 +234,12 @@ public class Tryst : MonoBehaviour
 
         // The booking counts as today if it was made fewer seconds ago than have passed since
         // local midnight; this mixes UTC and local clocks.
-        bool newGame = (int)(DateTime.UtcNow - new DateTime(2018, 1, 1)).TotalSeconds - trystTime < currentTime * 3600;
+        bool isWaitTryst = (int)(DateTime.UtcNow - new DateTime(2018, 1, 1)).TotalSeconds - trystTime < currentTime * 3600;
         // Slot hours are floats, so matching uses a 0.01-hour tolerance, about 36 seconds.
         bool isTryst = Mathf.Abs(_timeIn - PlayerPrefs.GetFloat(gameController.GirlName + "TrystTimeIn")) < 0.01f;
         bool isOver = currentTime > PlayerPrefs.GetFloat(gameController.GirlName + "TrystTimeOut");
 
-        return !newGame || isOver ? false : isTryst;
+        return !isWaitTryst || isOver ? false : isTryst;
     }
     /// <summary>
     /// TrystNow only strictly inside the slot hours; a booking from today before its start is

@@ -81,16 +81,16 @@ namespace Core {
             string nextRoom = gameController.NextRoom();
             // Each room owns 8 table lines: room 0 uses lines 1-8, room 1 uses 9-16, and so on.
             int line = 1;
-            foreach (string clip in roomNames) {
-                if (clip == nextRoom) {
+            foreach (string roomName in roomNames) {
+                if (roomName == nextRoom) {
                     // Random.Range with ints excludes the upper bound, so this picks line to
                     // line+7.
                     string message = GetWords(Random.Range(line, line + 8));            // сообщение TXT 1-8
-                    int push2 = (int)gameController.TimeToNextRoom;
+                    int secondsToNextRoom = (int)gameController.TimeToNextRoom;
                     // Pushes closer than a minute are skipped, as are those outside the hour
                     // window.
-                    if (push2 > 60 && hourPush > 8 && hourPush < 22) {
-                        SendPush(2, message, push2);
+                    if (secondsToNextRoom > 60 && hourPush > 8 && hourPush < 22) {
+                        SendPush(2, message, secondsToNextRoom);
                     }
                 }
                 line += 8;

@@ -335,8 +335,8 @@ namespace Core
 
                 // In the second room, a random background is used only from step 14; before that
                 // the prefab named after the room itself is shown.
-                string num =  readingLine >= 14 ? backgroundNames[index] + UnityEngine.Random.Range(1, 4) : roomName;
-                firstRoomsName = gameController.GirlName+"/" + roomName + gameController.WeatherPath +"/" + num;
+                string backgroundName =  readingLine >= 14 ? backgroundNames[index] + UnityEngine.Random.Range(1, 4) : roomName;
+                firstRoomsName = gameController.GirlName+"/" + roomName + gameController.WeatherPath +"/" + backgroundName;
                 weatherName = gameController.GirlName + "/" + roomName + gameController.WeatherPath + "/" + gameController.WeatherPath;
 
             }
@@ -503,10 +503,10 @@ namespace Core
                     NewPhrase();
                 }
 
-                BaloonReward[] _Baloons = FindObjectsOfType<BaloonReward>();
+                BaloonReward[] _baloons = FindObjectsOfType<BaloonReward>();
                 // Step 3 ends only when no BaloonReward objects remain in the scene, meaning all
                 // balloons were popped.
-                if (readingLine == 3 && _Baloons.Length == 0)
+                if (readingLine == 3 && _baloons.Length == 0)
                 {
                     readingLine += 1;
 

@@ -304,7 +304,6 @@ namespace TicTacToe
             int tacNumber = 0;
             int freePlaceColumn = -1;
 
-            int index = 0;
             for (int i = 0; i < 4; i++)
             {
                 if (ToeFields[i].PlaceLine[column].State == State.Tic)
@@ -319,10 +318,8 @@ namespace TicTacToe
                 {
                     // Holds a row index. That is why it goes into y below, while the column
                     // becomes x.
-                    freePlaceColumn = index;
+                    freePlaceColumn = i;
                 }
-
-                index++;
             }
 
             if (ticNumber == 3 && freePlaceColumn != -1 && isAiStep && randomPlace)
@@ -365,7 +362,6 @@ namespace TicTacToe
             int tacNumber = 0;
             int freePlaceLine = -1;
 
-            int index = 0;
             for (int i = 0; i < 4; i++)
             {
                 if (ToeFields[i].PlaceLine[i].State == State.Tic)
@@ -379,10 +375,8 @@ namespace TicTacToe
 
                 if (ToeFields[i].PlaceLine[i].State == State.Free)
                 {
-                    freePlaceLine = index;
+                    freePlaceLine = i;
                 }
-
-                index++;
             }
 
             if (ticNumber == 3 && freePlaceLine != -1 && isAiStep && randomPlace)
@@ -423,7 +417,6 @@ namespace TicTacToe
             int tacNumber = 0;
             int freePlaceLine = -1;
 
-            int index = 0;
             for (int i = 0; i < 4; i++)
             {
                 if (ToeFields[i].PlaceLine[3 - i].State == State.Tic)
@@ -437,10 +430,8 @@ namespace TicTacToe
 
                 if (ToeFields[i].PlaceLine[3 - i].State == State.Free)
                 {
-                    freePlaceLine = index;
+                    freePlaceLine = i;
                 }
-
-                index++;
             }
 
             if (ticNumber == 3 && freePlaceLine != -1 && isAiStep && randomPlace)
@@ -500,12 +491,9 @@ namespace TicTacToe
         {
             winUI.SetActive(true);
 
-            int love = 0;
-
-            love = ControllerSaveLove.GetLove();
             // Each win adds addLoveForWin to the saved total (3 by default). The label shows the
             // new total, not the amount added.
-            love = love + addLoveForWin;
+            int love = ControllerSaveLove.GetLove() + addLoveForWin;
             ControllerSaveLove.SaveLove(love);
             addLoveIndicatorWin.text = love.ToString();
 
@@ -539,10 +527,8 @@ namespace TicTacToe
         {
             bothUI.SetActive(true);
 
-            int love = 0;
-            love = ControllerSaveLove.GetLove();
             // A draw adds 1 to the saved total.
-            love = love + 1;
+            int love = ControllerSaveLove.GetLove() + 1;
             ControllerSaveLove.SaveLove(love);
             addLoveIndicatorBoth.text = love.ToString();
 
