@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public sealed class GameObject : Object
     {
-        private string objectName;
         internal bool active = true;
         internal bool isAsset;
         internal Transform transformPart;
@@ -17,14 +16,11 @@ namespace UnityEngine
 
         public GameObject(string name)
         {
-            objectName = name;
+            this.name = name;
             Engine.Register(this);
             transformPart = new Transform();
             Attach(transformPart);
         }
-
-        internal override string GetName() { return objectName; }
-        internal override void SetName(string value) { objectName = value; }
 
         public GameObject gameObject { get { return this; } }
 
@@ -126,7 +122,7 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             foreach (GameObject go in Engine.Objects())
-                if (go.objectName == name && go.activeInHierarchy)
+                if (go.name == name && go.activeInHierarchy)
                     return go;
             return null;
         }

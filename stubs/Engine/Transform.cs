@@ -83,7 +83,7 @@ namespace UnityEngine
             Engine.ApplyActivation(owner, wasActive);
         }
 
-        internal virtual void TakeOver(Transform old)
+        internal void TakeOver(Transform old)
         {
             parentPart = old.parentPart;
             if (parentPart != null)

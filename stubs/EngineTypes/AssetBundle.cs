@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.AssetBundle: a zip archive whose entry names are the asset names.
-// A loaded asset is a blank placeholder of the asked type, named after the asset; nothing of the entry's art is read.
+// A loaded asset is a blank placeholder named after the asset: an AudioClip when one is asked for, else a prefab;
+// nothing of the entry's art is read.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -231,11 +231,6 @@ namespace SimpleJSON
 			return m_Data;
 		}
 
-		public override string ToString (string aPrefix)
-		{
-			return ToString();
-		}
-
 		public override void Serialize (BinaryWriter aWriter)
 		{
 			aWriter.Write((byte)JSONBinaryTag.Value);
@@ -263,20 +258,6 @@ namespace SimpleJSON
 		public override JSONNode this[string aKey] {
 			get { return new JSONLazyCreator(this, aKey); }
 		}
-
-		public override double AsDouble {
-			get { return 0.0; }
-		}
-
-		public override string ToString ()
-		{
-			return "";
-		}
-
-		public override string ToString (string aPrefix)
-		{
-			return "";
-		}
 	}
 
 	/// <summary>
@@ -290,7 +271,6 @@ namespace SimpleJSON
 		public JSONParser (string aText)
 		{
 			m_Text = aText ?? "";
-			m_Pos = 0;
 		}
 
 		public JSONNode ParseDocument ()

@@ -6,7 +6,7 @@ namespace Anima2D
     public class SpriteMeshInstance : MonoBehaviour
     {
         [SerializeField]
-        private Color m_Color = new Color(1f, 1f, 1f, 1f);
+        private Color m_Color = Color.white;
 
         public Color color
         {
