@@ -39,8 +39,8 @@ namespace Tests
         private DayQuestController Quests(bool buttonFirst, params DayQuestParams[] settings)
         {
             Scene();
-            Action button = () => Add<ButtonShowDayQuest>(Make("DayQuestButton"), "exclamationMark", new GameObject("Mark"), "border", new GameObject("Border")).gameObject.SetActive(true);
-            if (buttonFirst) button();
+            Action addButton = () => Add<ButtonShowDayQuest>(Make("DayQuestButton"), "exclamationMark", new GameObject("Mark"), "border", new GameObject("Border")).gameObject.SetActive(true);
+            if (buttonFirst) addButton();
             DayQuest[] quests = settings.Select((p, i) => new DayQuest
             {
                 ThisName = "DQ" + i, ParamIndex = i, CountIndicator = Part<Text>("Count" + i), CurrentCountIndicator = Part<Text>("Current" + i),
@@ -49,7 +49,7 @@ namespace Tests
             DayQuestController controller = Add<DayQuestController>(Make("DayQuest"), "window", Make("QuestWindow"), "dayQuests", quests,
                 "dayQuestParams", settings, "foodIndicator", GameObject.Find("food"));
             controller.gameObject.SetActive(true);
-            if (!buttonFirst) button();
+            if (!buttonFirst) addButton();
             Run(0.1f);
             return controller;
         }

@@ -92,7 +92,7 @@ namespace Tests
             Assert.Equal("Line 1 " + suffix, table.GetWords(1));
         }
 
-        // The girl "1" moves to Room2, the second of the rooms, at the given hour of the day.
+        // The girl "1" moves to Room2, the second of the rooms, the given number of hours from now.
         private PushNotificator Notificator(double hoursFromNow)
         {
             WriteTable("PushUps", Enumerable.Range(1, 135).Select(i => i + ";Rus " + i + " {0};Eng " + i + " {0};Chi " + i + " {0}").ToArray());

@@ -30,7 +30,7 @@ namespace Tests
             return target;
         }
 
-        private static void Shows(string name) => Assert.NotNull(GameObject.Find(name));
+        private static void AssertShown(string name) => Assert.NotNull(GameObject.Find(name));
 
         // A child that comes alive with its parent.
         private static GameObject Child(string name, GameObject parent)
@@ -69,7 +69,7 @@ namespace Tests
 
             // Before the tutorial ends the tutorial's game starts.
             Tap("MiniGame", "OnPress");
-            Shows("Shadow");
+            AssertShown("Shadow");
             Assert.Null(GameObject.Find("Heart"));
             RunUntil(() => SceneManager.LoadedScenes.Count == 1);
             PlayerPrefs.SetInt("TutorialCompleted", 1);
@@ -192,7 +192,7 @@ namespace Tests
             Run(3f);
             Assert.Equal(you, youScore.text);
             Assert.Equal(girl, girlScore.text);
-            Shows(window);
+            AssertShown(window);
             Assert.Equal(gold, Purchaser.SavedGold);
             Assert.Equal((150 - gold).ToString(), girlCoins.text);
 
@@ -268,7 +268,7 @@ namespace Tests
             // A matched dish takes no click, so the next one starts a pair.
             foreach (int i in new[] { 0, 1, 0, 2, 3 })
                 Click(dishes[i]);
-            Shows("WinWindow");
+            AssertShown("WinWindow");
             Assert.Equal("5", won.text);
             Assert.Equal(5, Purchaser.SavedGold);
 
@@ -278,12 +278,12 @@ namespace Tests
             dishes = Dishes();
             Click(dishes[0]);
             Click(dishes[3]);
-            Shows("LoseWindow");
+            AssertShown("LoseWindow");
             Assert.Null(GameObject.Find("Play"));
             ControllerSaveLove.Diamond = 1;
             Tap("UI", "RepeatLevel");
             Run(0.1f);
-            Shows("Play");
+            AssertShown("Play");
             Assert.Equal(0, ControllerSaveLove.Diamond);
             Assert.Equal("0", penalties.text);
         }
@@ -309,7 +309,7 @@ namespace Tests
         private string Board() =>
             string.Join(" ", Enumerable.Range(0, 4).Select(r => string.Concat(cells.Skip(r * 4).Take(4).Select(c => ".XO"[(int)c.State]))));
 
-        private static string Shown(string text) => GameObject.Find(text).GetComponent<Text>().text;
+        private static string Shown(string name) => GameObject.Find(name).GetComponent<Text>().text;
 
         [Fact]
         public void TicTacToe_PlayerLineOfFourWinsAndAddsLove_AndRestartClears()
@@ -318,7 +318,7 @@ namespace Tests
             Field("XXX. .... .... ....");
             Tap("Cell3", "OnMouseDown");
             Run(2.1f);
-            Shows("Won");
+            AssertShown("Won");
             Assert.Equal("5", Shown("WinLove"));
             Assert.Equal(2, Object.FindObjectsOfType<TextureScale>().Length);
 
@@ -338,7 +338,7 @@ namespace Tests
             Tap("Cell0", "OnMouseDown");
             Run(3.5f);
             Assert.Equal("X... XXXO .... OOOO", Board());
-            Shows("Lost");
+            AssertShown("Lost");
         }
 
         [Fact]
@@ -348,7 +348,7 @@ namespace Tests
             Tap("Cell6", "OnMouseDown");
             Run(3.5f);
             Assert.Equal("...O XXXO ...O ...O", Board());
-            Shows("Lost");
+            AssertShown("Lost");
         }
 
         [Fact]
@@ -360,7 +360,7 @@ namespace Tests
                 Tap("Cell" + i, "OnMouseDown");
             Run(3f);
             Assert.Equal("XXOO OOXX XXOO OOXX", Board());
-            Shows("Even");
+            AssertShown("Even");
             Assert.Equal("1", Shown("EvenLove"));
         }
     }

@@ -101,9 +101,9 @@ namespace Tests
             room.SetActive(true);
             Engine.Frame();
 
-            Assert.Equal(new[] { C(.4f, .2f, .3f), C(.25f, .3f, .4f), C(1, 1, 1), C(.2f, .25f, .3f) }[band], back.color.ToString());
-            Assert.Equal(new[] { C(.4f, .15f, .3f), C(.2f, .2f, .4f), C(1, 1, 1), C(.15f, .15f, .3f) }[band], wall.material.color.ToString());
-            Assert.Equal(new[] { C(.4f, .15f, .3f), C(.25f, .5f, .45f), C(1, 1, 1), C(.2f, .3f, .4f) }[band], body.color.ToString());
+            Assert.Equal(new[] { ColorText(.4f, .2f, .3f), ColorText(.25f, .3f, .4f), ColorText(1, 1, 1), ColorText(.2f, .25f, .3f) }[band], back.color.ToString());
+            Assert.Equal(new[] { ColorText(.4f, .15f, .3f), ColorText(.2f, .2f, .4f), ColorText(1, 1, 1), ColorText(.15f, .15f, .3f) }[band], wall.material.color.ToString());
+            Assert.Equal(new[] { ColorText(.4f, .15f, .3f), ColorText(.25f, .5f, .45f), ColorText(1, 1, 1), ColorText(.2f, .3f, .4f) }[band], body.color.ToString());
             Assert.Equal(band == 2, light.activeSelf);
             Assert.Equal(band == 3, GameObject.Find("NightSky(Clone)") != null);
             Assert.Equal(band != 3, clouds.activeSelf);
@@ -137,8 +137,8 @@ namespace Tests
             Location location = Place();
 
             string[] shown = { "weatherText", "sky ru", "temperatureText", "Temp = -3.5C", "latText", "Latitude = 55.75",
-                "longText", "Longitude = 37.62", "weAviaText", "True", "cityText", "City: Place 55.75", "sunSetText", "SunSet = " + UtcHour(15),
-                "sunRiseText", "SunRise = " + UtcHour(5), "gpsText", "GPS: Disabled by user; 55.75, 37.62", "gpsType", "Saved",
+                "longText", "Longitude = 37.62", "weAviaText", "True", "cityText", "City: Place 55.75", "sunSetText", "SunSet = " + LocalHour(15),
+                "sunRiseText", "SunRise = " + LocalHour(5), "gpsText", "GPS: Disabled by user; 55.75, 37.62", "gpsType", "Saved",
                 "boosterGoldTimeIndicator", "2h", "boosterMoodTimeIndicator", "0h", "moodIndicator", "500/1000", "versionIndicator", "1.2.3" };
             object[] fields = new object[shown.Length];
             for (int i = 0; i < shown.Length; i += 2)
@@ -217,12 +217,12 @@ namespace Tests
             return GameObject.Find(name).GetComponent<Text>().text;
         }
 
-        private static string C(float r, float g, float b)
+        private static string ColorText(float r, float g, float b)
         {
             return new Color(r, g, b, 1).ToString();
         }
 
-        private static int UtcHour(int hour)
+        private static int LocalHour(int hour)
         {
             return new DateTime(2025, 1, 10, hour, 0, 0, DateTimeKind.Utc).ToLocalTime().Hour;
         }
@@ -253,7 +253,7 @@ namespace Tests
                     catch (Exception) { return; }
                     var query = context.Request.QueryString;
                     string path = context.Request.Url.AbsolutePath, body = "";
-                    string[] at = (query["latlng"] ?? query["locations"] ?? "").Split(',');
+                    string[] coordinates = (query["latlng"] ?? query["locations"] ?? "").Split(',');
                     if (path == "/weather")
                         body = "<current><city name='Place " + query["lat"] + "'><coord lat='" + query["lat"] + "' lon='" + query["lon"]
                             + "'/><sun rise='2025-01-10T05:00:00' set='2025-01-10T15:00:00'/></city><temperature value='-3.5'/>"
@@ -261,9 +261,9 @@ namespace Tests
                     else if (path == "/geo")
                         body = "{'status':'" + (query["status"] ?? "OK") + "','results':[{'types':['route']},"
                             + "{'types':['street_address'],'formatted_address':'Near " + query["latlng"] + "','address_components':["
-                            + "{'long_name':'Lane " + at[0] + "','short_name':'Ln','types':['route']}]}]}";
+                            + "{'long_name':'Lane " + coordinates[0] + "','short_name':'Ln','types':['route']}]}]}";
                     else if (path == "/elevation")
-                        body = "{'status':'OK','results':[{'elevation':" + at[0] + ",'resolution':" + at[1] + "}]}";
+                        body = "{'status':'OK','results':[{'elevation':" + coordinates[0] + ",'resolution':" + coordinates[1] + "}]}";
                     else
                         context.Response.StatusCode = 500;
                     byte[] data = Encoding.UTF8.GetBytes(body.Replace('\'', '"'));

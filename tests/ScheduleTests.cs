@@ -48,7 +48,7 @@ namespace Tests
             return null;
         }
 
-        private static GameObject Part(string room, string name) => Under(GameObject.Find(room + "(Clone)").transform, name);
+        private static GameObject ButtonPart(string room, string name) => Under(GameObject.Find(room + "(Clone)").transform, name);
 
         private static string Shown(GameObject go) => go.GetComponent<Text>().text;
 
@@ -74,18 +74,18 @@ namespace Tests
 
             Assert.Equal(new[] { "0:00 - 7:00", "7:00 - 12:00", "12:00 - 18:00", "18:00 - 0:00" },
                 scene.RegimeScroll.icons.Select(label => Shown(Under(label.transform, "ZonaTimeText"))));
-            for (int z = 0; z < 4; z++)
-                for (int i = 0; i < 4; i++)
+            for (int z = 0; z < MainScene.Zones.Length; z++)
+                for (int i = 0; i < MainScene.Zones.Length; i++)
                     Assert.Equal(i == z, Under(scene.RegimeScroll.icons[z].transform, MainScene.Zones[i] + "Icon").activeSelf);
-            Assert.Equal(new[] { "?", "7:00", "8:30", "12:00", "15:00", "18:00", "21:06" }, Rooms.Select(room => Shown(Part(room, "Time"))));
+            Assert.Equal(new[] { "?", "7:00", "8:30", "12:00", "15:00", "18:00", "21:06" }, Rooms.Select(room => Shown(ButtonPart(room, "Time"))));
             foreach (string room in Rooms)
             {
-                Assert.Equal(room == here, Part(room, "Chibi").activeSelf);
-                Assert.Equal(room == "Garden", Part(room, "Keyhole").activeSelf);
-                Assert.Equal(room == "Garden", Part(room, "PriceCoins").activeSelf);
+                Assert.Equal(room == here, ButtonPart(room, "Chibi").activeSelf);
+                Assert.Equal(room == MainScene.LockedRoom, ButtonPart(room, "Keyhole").activeSelf);
+                Assert.Equal(room == MainScene.LockedRoom, ButtonPart(room, "PriceCoins").activeSelf);
             }
-            Assert.Equal("750", Shown(Part("Garden", "PriceCoinsText")));
-            Assert.True(Part("Bathroom", "Time").transform.position.y > Part("Kitchen", "Time").transform.position.y);
+            Assert.Equal(MainScene.LockedRoomPrice.ToString(), Shown(ButtonPart(MainScene.LockedRoom, "PriceCoinsText")));
+            Assert.True(ButtonPart("Bathroom", "Time").transform.position.y > ButtonPart("Kitchen", "Time").transform.position.y);
             Assert.Equal(21.1f, scene.RegimeScroll.FindTimeOut(18f));
         }
 
@@ -119,9 +119,9 @@ namespace Tests
         {
             MainSceneParts scene = Scene();
             GameObject Info(string name) => Under(scene.WindowRoomInfo.transform, name);
-            Tap("Garden(Clone)", "OnPress");
+            Tap(MainScene.LockedRoom + "(Clone)", "OnPress");
             Assert.True(scene.WindowRoomInfo.activeSelf);
-            Assert.Equal("750", Shown(Info("PriceCoinsText")));
+            Assert.Equal(MainScene.LockedRoomPrice.ToString(), Shown(Info("PriceCoinsText")));
             Assert.True(Info("NotEnough").activeSelf);
             Tap("ButtonUnlock", "OnPress");
             Assert.True(Shows("NoMoneyGold"));
@@ -133,12 +133,12 @@ namespace Tests
             string heard = null;
             scene.Purchaser.OnPurchase += id => heard = id;
             scene.Purchaser.Gold = 1000;
-            Tap("Garden(Clone)", "OnPress");
+            Tap(MainScene.LockedRoom + "(Clone)", "OnPress");
             Assert.False(Info("NotEnough").activeSelf);
             Tap("ButtonUnlock", "OnPress");
-            Assert.Equal(250, scene.Purchaser.Gold);
+            Assert.Equal(1000 - MainScene.LockedRoomPrice, scene.Purchaser.Gold);
             Assert.Equal("unlock_garden0", heard);
-            Assert.False(Part("Garden", "Keyhole").activeSelf);
+            Assert.False(ButtonPart(MainScene.LockedRoom, "Keyhole").activeSelf);
             Assert.False(scene.WindowRoomInfo.activeSelf);
         }
 
@@ -169,7 +169,7 @@ namespace Tests
             Assert.InRange(int.Parse(PlayerPrefs.GetString("0VisitTimeOut")) - SecondsNow, length - 2, length);
             Assert.Equal(room, PlayerPrefs.GetString("0VisitRoom"));
             Tap("Room", "ShowRegime", true);
-            Assert.True(Part(room, "Chibi").activeSelf);
+            Assert.True(ButtonPart(room, "Chibi").activeSelf);
         }
 
         [Fact]
@@ -186,10 +186,10 @@ namespace Tests
             Tap("Tryst", "PressTryst");
             Assert.True(Shows("SetTrystBubble"));
             // Open slots light, ended ones do not.
-            Assert.True(Part("Library", "SelectedLight").activeSelf);
-            Assert.Equal(Now < 7, Part("Bedroom", "SelectedLight").activeSelf);
+            Assert.True(ButtonPart("Library", "SelectedLight").activeSelf);
+            Assert.Equal(Now < 7, ButtonPart("Bedroom", "SelectedLight").activeSelf);
             Tap("Tryst", "PressReverse");
-            Assert.False(Part("Library", "SelectedLight").activeSelf);
+            Assert.False(ButtonPart("Library", "SelectedLight").activeSelf);
             Assert.False(Shows("SetTrystBubble"));
 
             Tap("Tryst", "PressTryst");
@@ -198,7 +198,7 @@ namespace Tests
             Tap("Tryst", "PressOkSetTryst");
             Assert.False(Shows("WindowSetTryst"));
             Assert.Equal(21f, PlayerPrefs.GetFloat("0TrystTimeIn"));
-            Assert.True(Part("Library", "TrystIcon").activeSelf);
+            Assert.True(ButtonPart("Library", "TrystIcon").activeSelf);
         }
 
         [Fact]
@@ -216,7 +216,7 @@ namespace Tests
             Assert.Equal(new[] { "3_Tryst" }, SceneManager.LoadedScenes);
             // While the slot lasts its button starts the date.
             string room = Rooms[Slot()];
-            Assert.True(Part(room, "TrystIcon").activeSelf);
+            Assert.True(ButtonPart(room, "TrystIcon").activeSelf);
             Tap(room + "(Clone)", "OnPress");
             Assert.Equal(new[] { "3_Tryst", "3" }, SceneManager.LoadedScenes);
         }

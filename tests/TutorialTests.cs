@@ -37,11 +37,11 @@ namespace Tests
             baloon.AddComponent<Animator>();
             baloon.AddComponent<AudioSource>();
             Add<BaloonReward>(baloon, "thisRigidbody2D", baloon.AddComponent<Rigidbody2D>());
-            DayQuest quest = new DayQuest { CountIndicator = Part<Text>("Count"), CurrentCountIndicator = Part<Text>("Current"), Completed = O("Cup"), ButtonReward = Part<Button>("Reward") };
+            DayQuest quest = new DayQuest { CountIndicator = Part<Text>("Count"), CurrentCountIndicator = Part<Text>("Current"), Completed = Plain("Cup"), ButtonReward = Part<Button>("Reward") };
             On<DayQuestController>("DayQuests", "window", Make("QuestWindow"), "dayQuests", new[] { quest }, "purchaser", scene.Purchaser,
                 "dayQuestParams", new[] { new DayQuestParams { DayQuestTask = DayQuestTask.BuyFood, Reward = 30 } }, "foodIndicator", scene.Food);
             Button dayQuest = On<Button>("DayQuest");
-            Add<ButtonShowDayQuest>(dayQuest.gameObject, "exclamationMark", O("Mark"), "border", O("Border"));
+            Add<ButtonShowDayQuest>(dayQuest.gameObject, "exclamationMark", Plain("Mark"), "border", Plain("Border"));
             On<EveryDayBonus>("Bonus", "textTriesCountRegular", Part<Text>("Regular"), "textCountMarker", Part<Text>("Marker"),
                 "wishIndicatorFood", scene.Food, "wishIndicatorCosmetic", scene.Cosmetic, "wishIndicatorShampoo", scene.Shampoo);
             On<GirlWordsTutorial>("Lines");
@@ -49,17 +49,17 @@ namespace Tests
             RoomButton("Window");
             Button[] actions = Enumerable.Range(0, 5).Select(i => Part<Button>("Action" + i)).ToArray();
             foreach (Button action in actions)
-                action.transform.SetParent(O("Group").transform);
+                action.transform.SetParent(Plain("Group").transform);
             words = Part<Text>("Words");
             Add<Tutorial>(On<AudioSource>("Tutorial").gameObject, "room", scene.Room, "purchaser", scene.Purchaser, "visit", scene.Visit,
                 "shadowAnimator", Part<Animator>("Shadow"), "panelMoodAnimator", Part<Animator>("PanelMood"), "girlWords", words,
-                "backgroundNames", new[] { "", "", "", "Background" }, "actionsInteractionMenu", On<InteractionMenu>("Menu", "buttons", new[] { O("Actions") }),
-                "interactionButtons", actions, "arrow", O("Arrow"), "nextButton", O("Next"), "foodIndicator", scene.Food,
-                "tutorialSteps", Enumerable.Range(0, 17).Select(i => new TutorialStep { ArrowPosition = O("Point").transform, AddMood = 10 }),
+                "backgroundNames", new[] { "", "", "", "Background" }, "actionsInteractionMenu", On<InteractionMenu>("Menu", "buttons", new[] { Plain("Actions") }),
+                "interactionButtons", actions, "arrow", Plain("Arrow"), "nextButton", Plain("Next"), "foodIndicator", scene.Food,
+                "tutorialSteps", Enumerable.Range(0, 17).Select(i => new TutorialStep { ArrowPosition = Plain("Point").transform, AddMood = 10 }),
                 "baloonController", On<BaloonsController>("Baloons", "baloonPrefab", baloon, "room", scene.Room, "purchaser", scene.Purchaser,
-                    "startPoint", O("Start").transform, "finishPoint", O("Finish").transform),
-                "miniRegime", O("MiniRegime"), "roomButtons", new[] { O("RoomButtons") }, "keyhole", O("TutorialKeyhole"), "heart", O("TutorialHeart"),
-                "ticleButton", O("Ticle"), "ticleButtonZona", O("TicleZona"), "dayQuestButtonLocker", O("Locker"), "dayQuestButton", dayQuest,
+                    "startPoint", Plain("Start").transform, "finishPoint", Plain("Finish").transform),
+                "miniRegime", Plain("MiniRegime"), "roomButtons", new[] { Plain("RoomButtons") }, "keyhole", Plain("TutorialKeyhole"), "heart", Plain("TutorialHeart"),
+                "ticleButton", Plain("Ticle"), "ticleButtonZona", Plain("TicleZona"), "dayQuestButtonLocker", Plain("Locker"), "dayQuestButton", dayQuest,
                 "buttonWork", Part<Button>("Work"), "buttonGame", Part<Button>("Game"), "buttonGacha", Part<Button>("Gacha"));
             built.ForEach(go => go.SetActive(true));
             built.Clear();
@@ -70,7 +70,7 @@ namespace Tests
         private void RoomButton(string room)
         {
             Add<ButtonRoomTutorial>(On<Image>(room).gameObject, "girlsChibi", new[] { Part<Image>("Chibi") }, "sprites", new[] { new Sprite() },
-                "roomName", room, "miniGameIcons", new[] { O("GameIcon") }, "keyhole", O(room + "Keyhole"), "productId", "unlock_" + room.ToLower());
+                "roomName", room, "miniGameIcons", new[] { Plain("GameIcon") }, "keyhole", Plain(room + "Keyhole"), "productId", "unlock_" + room.ToLower());
         }
 
         private T On<T>(string name, params object[] fields) where T : Component
@@ -96,8 +96,8 @@ namespace Tests
                     zip.CreateEntry(asset);
         }
 
-        private static GameObject O(string name) => new GameObject(name);
-        private static bool Shown(string name) => GameObject.Find(name) != null;
+        private static GameObject Plain(string name) => new GameObject(name);
+        private static bool Visible(string name) => GameObject.Find(name) != null;
         private static bool Enabled(string name) => GameObject.Find(name).GetComponent<Button>().interactable;
 
         // Waits for the step's line and for its 1 s clip to end.
@@ -155,12 +155,12 @@ namespace Tests
             Tap("Tutorial", "PressBack");
             Hear(11);
             Tap("Tutorial", "PressRoomSecond");
-            RunUntil(() => Shown("TutorialKeyhole"));
-            Assert.True(Shown("WindowKeyhole"));
+            RunUntil(() => Visible("TutorialKeyhole"));
+            Assert.True(Visible("WindowKeyhole"));
             scene.WindowRoomInfo.SetActive(true); // opened by the keyhole
             Tap("ButtonUnlock", "OnPress");
             Hear(12);
-            Assert.False(Shown("WindowKeyhole"));
+            Assert.False(Visible("WindowKeyhole"));
 
             PlayerPrefs.SetInt("0Window", 1);
             Reload();
@@ -170,7 +170,7 @@ namespace Tests
             Hear(14);
             Tap("Tutorial", "PressBack");
             Run(0.1f);
-            Assert.True(PlayerPrefs.HasKey("TutorialCompleted") && !Shown("Tutorial") && Shown("Ticle") && scene.RegimeView.activeSelf
+            Assert.True(PlayerPrefs.HasKey("TutorialCompleted") && !Visible("Tutorial") && Visible("Ticle") && scene.RegimeView.activeSelf
                 && Enabled("DayQuest") && Enabled("Work") && Enabled("Game") && Enabled("Gacha"));
             Assert.Equal("1", GameObject.Find("Regular").GetComponent<Text>().text);
         }
@@ -183,7 +183,7 @@ namespace Tests
             Tap("Tutorial", "PressNextButton");
             Tap("Tutorial", "PressRoomSecond");
             Run(0.5f);
-            Assert.True(words.text == "Line 1 Eng" && !Shown("Next") && PlayerPrefs.GetString("SelectedRoom") == "Room1");
+            Assert.True(words.text == "Line 1 Eng" && !Visible("Next") && PlayerPrefs.GetString("SelectedRoom") == "Room1");
             Run(0.6f);
             Next(2);
         }
@@ -194,7 +194,7 @@ namespace Tests
             PlayerPrefs.SetInt("TutorialCompleted", 0);
             Scene();
             Run(0.1f);
-            Assert.True(!Shown("Tutorial") && !Shown("Arrow") && !Shown("Locker") && Shown("Ticle") && Enabled("DayQuest") && !Engine.Logs.Contains("Tutorial Start"));
+            Assert.True(!Visible("Tutorial") && !Visible("Arrow") && !Visible("Locker") && Visible("Ticle") && Enabled("DayQuest") && !Engine.Logs.Contains("Tutorial Start"));
         }
     }
 }

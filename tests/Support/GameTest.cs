@@ -56,8 +56,7 @@ namespace Tests
         // An active object holding one component of type T, e.g. a Text or an Image.
         protected static T Part<T>(string name) where T : Component
         {
-            GameObject go = new GameObject(name);
-            return go.AddComponent<T>();
+            return new GameObject(name).AddComponent<T>();
         }
 
         protected static void Run(float seconds)
